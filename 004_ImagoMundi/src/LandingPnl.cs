@@ -1,0 +1,7 @@
+using Godot;
+
+namespace ImagoMundi;
+
+public partial class LandingPnl : PanelContainer
+{
+}

@@ -1,0 +1,8 @@
+using Godot;
+namespace ImagoMundi
+{
+    public partial class SprtNextCoastal : ClickableSprite
+    {
+
+    }
+}

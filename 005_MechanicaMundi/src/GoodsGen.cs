@@ -1,0 +1,149 @@
+using HexTerra;
+using System.Numerics;
+using Utils;
+
+namespace MechanicaMundi
+{
+    public class GoodsGen
+    {
+        private readonly Terra Terra;
+        private readonly MundiData _mundiData;
+
+        /// <summary>
+        /// Relative weights summing to 16, e.g. Gems 1 in 16, Dyewood 6 in 16.
+        /// </summary>
+        private readonly Dictionary<GoodsTypes, int> probabilitis = new()
+        {
+            { GoodsTypes.Gems, 1 },
+            { GoodsTypes.Gold, 2 },
+            { GoodsTypes.Silver, 3 },
+            { GoodsTypes.Ivory, 4 },
+            { GoodsTypes.Dyewood, 6 },
+        };
+
+        private readonly Dictionary<GoodsTypes, int> countInGame = new()
+        {            
+            { GoodsTypes.Perl, 2 },
+            { GoodsTypes.Spices, 2 },
+        };
+                
+        public GoodsGen(MundiData mundiData, Terra terra)
+        {
+            _mundiData = mundiData;
+            Terra = terra;            
+        }
+
+        /// <summary>
+        /// Picks one random seed cell on each of up to count randomly chosen continents.
+        /// </summary>
+        public List<VecInt2> GetGemSourceCells(Dictionary<int, HashSet<VecInt2>> seedDic, int count)
+        {
+            if (seedDic.Count == 0) return new List<VecInt2>();
+            
+            List<VecInt2> gemsCells = new List<VecInt2>();
+            List<int> listOfCont = new List<int>();
+            
+            foreach (var kvp in Terra.LandMassesTypes)
+            {
+                if (kvp.Value == LandTypes.Continent) listOfCont.Add(kvp.Key);
+            }
+
+            listOfCont = ListUtils.GetRandomList(listOfCont, count);
+
+            foreach (int seed in listOfCont)
+                gemsCells.Add(ListUtils.GetRandomItem(seedDic[seed]));
+
+            return gemsCells;
+        }
+
+        public void CalcGoods(Dictionary<GoodsTypes, int> radiuses) 
+        {
+            List<LandData> continents = new List<LandData>();
+            List<LandData> islands = new List<LandData>();
+            List<LandData> largeIslands = new List<LandData>();            
+            CalcContinentalGoods(continents, radiuses);
+            CalcIslandsGoods(islands, largeIslands);
+            RecalsSettlGoods();
+        }
+
+        private void CalcContinentalGoods(List<LandData> continents, Dictionary<GoodsTypes, int> radiuses)
+        {            
+            List<GoodsTypes> goodsTypes = new List<GoodsTypes>()
+            {
+                GoodsTypes.Gems,
+                GoodsTypes.Gold,
+                GoodsTypes.Silver,
+                GoodsTypes.Ivory,
+                GoodsTypes.Dyewood,
+            };            
+
+            int count = 0;
+            int needCount = count - goodsTypes.Count;
+            int maxValueOfProb = probabilitis.Values.Sum();
+
+            while (needCount > 0)
+            {
+                int randomValue = Random.Shared.Next(maxValueOfProb);
+
+                GoodsTypes goodsType = GetRandomGoods(randomValue);
+                goodsTypes.Add(goodsType);
+
+                needCount--;
+            }
+
+            Queue<GoodsTypes> goodsList = goodsTypes.ShuffleListToQueue();
+
+            foreach (LandData continent in continents)
+            { 
+            }
+        }
+
+        /// <summary>
+        /// Walks cumulative weights: with Gems 1 and Gold 2, values 0 give Gems and 1..2 give Gold.
+        /// </summary>
+        private GoodsTypes GetRandomGoods(int randomValue)
+        {
+            int sum = 0;
+            
+            foreach (var item in probabilitis)
+            {
+                var (goodsType, probability) = item;
+                sum += probability;
+
+                if (randomValue < sum)
+                {                    
+                    return goodsType;
+                }
+            }
+            
+            // Fallback for values at or beyond the total weight returns the last entry.
+            var (key, _) = probabilitis.Last();
+            return key;
+        }
+        private void CalcIslandsGoods(List<LandData> islands, List<LandData> largeIslands)
+        {            
+            // Perl goes to regular islands and Spices to large islands, with counts from
+            // countInGame.
+            var lands = islands.GetRandomList(countInGame[GoodsTypes.Perl]);
+            var largeLands = largeIslands.GetRandomList(countInGame[GoodsTypes.Spices]);
+
+            foreach (LandData ld in lands)
+            {
+                GoodsSourceData gsd = new GoodsSourceData()
+                {
+                    GoodsType = GoodsTypes.Perl
+                };                
+            }
+
+            foreach (LandData ld in largeLands)
+            {
+                GoodsSourceData gsd = new GoodsSourceData()
+                {
+                    GoodsType = GoodsTypes.Spices
+                };
+            }
+        }
+
+        public void RecalsSettlGoods() { }
+    }
+}

@@ -1,0 +1,17 @@
+namespace MechanicaMundi
+{
+    /// <summary>
+    /// Тип сеттлемента
+    /// </summary>
+    public enum SettlTypes
+    {
+        /// <summary>
+        /// Kinds of settlement; LandingPlace also matches a game event type.
+        /// </summary>
+        City,
+        Fort,
+        TradePost,
+        Village,
+        LandingPlace
+    }
+}

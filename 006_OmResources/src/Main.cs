@@ -1,0 +1,8 @@
+using Godot;
+using Utils;
+
+namespace OmResources;
+
+public partial class Main : Node
+{
+}
