@@ -4,19 +4,21 @@ namespace Utils
 {
 	public static class BBCodeBuilder
 	{
-		public static string AddTitle(string text, int fontSize)
+		public static string AddTitle(string text, int fontSize = 24)
 		{
 			return $"[center][font_size={fontSize}][b]{EscapeBBCode(text)}[/b][/font_size][/center]\n";
 		}
 		public static string AddLine(string text, int fontSize)
 		{ return $"[font_size={fontSize}]{EscapeBBCode(text)}[/font_size]"; }
-		public static string AddParagraph(string text, int? fontSize = null, bool startWithNewLine = true, bool escapeBBCode = true)
+		public static string AddParagraph(string text, int? size = null, bool startWithNewLine = true, bool representation = true, bool italics = false)
 		{
 			string startString = startWithNewLine ? "\n" : "";
 			// Escaping runs before the font tags are added, so only the caller's text is escaped
 			// and the wrapper stays live markup.
-			if (escapeBBCode) text = EscapeBBCode(text);
-			if (fontSize != null) text = $"[font_size={fontSize}]{text}[/font_size]";
+			// representation: the text is shown as written, its brackets escaped.
+			if (representation) text = EscapeBBCode(text);
+			if (italics) text = $"[i]{text}[/i]";
+			if (size != null) text = $"[font_size={size}]{text}[/font_size]";
 			return startString + text;
 		}
 		public static string NewLine()
@@ -32,7 +34,7 @@ namespace Utils
 		{
 			// Null or empty text is returned unchanged.
 			if (string.IsNullOrEmpty(text)) return text;
-			return text.Replace("[", "[lb]").Replace("]", "[rb]");
+			return System.Text.RegularExpressions.Regex.Replace(text, @"[\[\]]", m => m.Value == "[" ? "[lb]" : "[rb]");
 		}
 	}
 }

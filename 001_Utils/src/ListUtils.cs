@@ -10,7 +10,7 @@ public static class ListUtils
   /// Picks up to count distinct items without changing the input; a count above the size returns
   /// all items shuffled, and a negative count throws.
   /// </summary>
-  public static List<T> GetRandomList<T>(List<T> list, int count)
+  public static List<T> GetRandomList<T>(this List<T> list, int count)
   {
     var listCopy = new List<T>(list);
     var rand = new Random();
@@ -28,7 +28,7 @@ public static class ListUtils
     return listCopy.GetRange(0, Math.Min(count, listCopy.Count));
   }
 
-  public static List<T> ShuffleList<T>(List<T> list)
+  public static List<T> ShuffleList<T>(this List<T> list)
   {
     Random rnd = new Random();
     var shuffeled = Enumerable.ToList(list);
@@ -44,7 +44,7 @@ public static class ListUtils
     return shuffeled;
   }
 
-  public static HashSet<T> ShuffleHashSet<T>(HashSet<T> hashSet)
+  public static HashSet<T> ShuffleHashSet<T>(this HashSet<T> hashSet)
   {
     var ret = new HashSet<T>();
 
@@ -54,12 +54,12 @@ public static class ListUtils
     return ret;
   }
 
-  public static Queue<T> ShuffleListToQueue<T>(List<T> list)
+  public static Queue<T> ShuffleListToQueue<T>(this List<T> list)
   {
     return new Queue<T>(ShuffleList(list));
   }
 
-  public static Queue<T> ShuffleHashSetToQueue<T>(HashSet<T> hashSet)
+  public static Queue<T> ShuffleHashSetToQueue<T>(this HashSet<T> hashSet)
   {
     return new Queue<T>(ShuffleList(Enumerable.ToList(hashSet)));
   }
@@ -67,13 +67,13 @@ public static class ListUtils
   /// <summary>
   /// An empty collection throws, because Next(0) returns 0 and index 0 does not exist.
   /// </summary>
-  public static T GetRandomItem<T>(List<T> list)
+  public static T GetRandomItem<T>(this List<T> list)
   {
     var rand = new Random();
     return list[rand.Next(list.Count)];
   }
 
-  public static T GetRandomItem<T>(HashSet<T> set)
+  public static T GetRandomItem<T>(this HashSet<T> set)
   {
     var list = new List<T>(set);
 

@@ -22,8 +22,8 @@ internal class ForestGen {
     }
 
     void CreateMasks() {
-        bool[,] highForestMask = HeightDataExtractor.CreateThresholdMask(LocusImage, 0.95f, HeightDataExtractor.Channel.B);
-        bool[,] lowForestMask = HeightDataExtractor.CreateThresholdMask(BgImage, 0.6f, HeightDataExtractor.Channel.B);
+        bool[,] highForestMask = HeightDataExtractor.CreateThresholdMask(LocusImage, 0.95f, HeightDataExtractor.Channel.Blue);
+        bool[,] lowForestMask = HeightDataExtractor.CreateThresholdMask(BgImage, 0.6f, HeightDataExtractor.Channel.Blue);
 
         // The mask is indexed [x, y] with the background image's size, so both images are assumed
         // to share the same dimensions.
