@@ -89,8 +89,8 @@ internal static class GFabrica{
     public static Sprite2D CreateLocusFogTerrainSprite(TerrainSpriteData data){
         // Only mountains and peaks have fog sprites; callers get null for every other terrain.
         Texture2D texture = null;
-        if(data.Terrain == Terrains.Mountain) texture = ResTerra.GetFogMountainSprite(data.TextureName);
-        else if(data.Terrain == Terrains.Peak) texture = ResTerra.GetFogPeakSprite(data.TextureName);
+        if(data.Terrain == Terrains.Hills) texture = ResTerra.GetFogMountainSprite(data.TextureName);
+        else if(data.Terrain == Terrains.Hill_Peaks) texture = ResTerra.GetFogPeakSprite(data.TextureName);
         if(texture is not null) return new Sprite2D{
             Texture = texture,
             Position = data.Position.ToGDVec2(),

@@ -66,12 +66,12 @@ internal partial class TerrainLayer : Node2D
 
         foreach (VecInt2 cell in cellsInRange)
         {
-            if (Terra.Terrain(cell) == Terrains.Forrest)
+            if (Terra.Terrain(cell) == Terrains.Forests)
                 AddMultiMesh(cell);
 			else
 			{
 				var terrain = Terra.Terrain(cell);
-				if (terrain is Terrains.Hill or Terrains.Mountain or Terrains.Castle)
+				if (terrain is Terrains.Hill or Terrains.Hills or Terrains.Castle)
 					AddTerrainSprites(cell);
 			}
 		}

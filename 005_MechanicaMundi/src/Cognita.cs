@@ -113,7 +113,7 @@ public class Cognita
                     HorizonCells.Add(l);
 
                     if (Terra.Region(l) == Regions.Coastal) HorizonCoastals.Add(l);
-                    if (Terra.Region(l) == Regions.OceanShore) HorizonShores.Add(l);
+                    if (Terra.Region(l) == Regions.Shore) HorizonShores.Add(l);
                 }
             }
         }

@@ -27,7 +27,7 @@ public static class LandSeedsGen
             HashSet<VecInt2> shores = [];
             foreach (var item in cells)
             {
-                if(_Terra.Region(item) == Regions.OceanShore)
+                if(_Terra.Region(item) == Regions.Shore)
                     if(!allNearSetts.Contains(item))
                         shores.Add(item);                 
             }
@@ -83,7 +83,7 @@ public static class LandSeedsGen
 
             foreach (var item in cells)
             {
-                if(_Terra.Region(item) == Regions.OceanShore)
+                if(_Terra.Region(item) == Regions.Shore)
                     if(!allOtherBay.Contains(item))
                         shores.Add(item);
             }

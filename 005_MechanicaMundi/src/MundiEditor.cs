@@ -46,7 +46,7 @@ public class MundiEditor{
             List<VecInt2> coastalNeighbours = [];
             foreach(var neighbour in Terra.GetNeighbours(cell)){
                 var neighbourRegion = Terra.Region(neighbour);
-                if(neighbourRegion == Regions.Sea) coastalNeighbours.Add(neighbour);
+                if(neighbourRegion == Regions.Coastal) coastalNeighbours.Add(neighbour);
             }
             if(coastalNeighbours.Count > 0){
                 port = ListUtils.GetRandomItem(coastalNeighbours);
@@ -232,7 +232,7 @@ public class MundiEditor{
             List<VecInt2> coastalNeighbours = [];
             foreach(var neighbour in Terra.GetNeighbours(cell)){
                 var neighbourRegion = Terra.Region(neighbour);
-                if(neighbourRegion == Regions.Sea && !havenSeeds.Contains(neighbour)) coastalNeighbours.Add(neighbour);
+                if(neighbourRegion == Regions.Coastal && !havenSeeds.Contains(neighbour)) coastalNeighbours.Add(neighbour);
             }
             if(coastalNeighbours.Count > 0){
                 port = ListUtils.GetRandomItem(coastalNeighbours);
@@ -266,7 +266,7 @@ public class MundiEditor{
         List<VecInt2> coastalNeighbours = [];
         foreach(var neighbour in Terra.GetNeighbours(cell)){
             var neighbourRegion = Terra.Region(neighbour);
-            if(neighbourRegion == Regions.Sea && !havenSeeds.Contains(neighbour)) coastalNeighbours.Add(neighbour);
+            if(neighbourRegion == Regions.Coastal && !havenSeeds.Contains(neighbour)) coastalNeighbours.Add(neighbour);
         }
         if(coastalNeighbours.Count > 0){
             havenCell = ListUtils.GetRandomItem(coastalNeighbours);

@@ -23,10 +23,9 @@ public class RouteAutoPilot(APilot pilot, Mundi mundi) : IAutoPilot
 	private void TryNextWayPoint()
 	{
 		VecInt2 way = Fleet.ActivateNextWayPoint();
-		// A None waypoint ends the route, and a waypoint in the Generic region stops the fleet as
-		// on shore.
+		// A None waypoint ends the route, and a waypoint on land stops the fleet as on shore.
 		if(way == VecInt2.None) Fleet.RouteFinished();
-		else if(Terra.Region(way) == Regions.Generic) Fleet.RouteOnShore();
+		else if(Terra.IsLandRegion(way)) Fleet.RouteOnShore();
 		else Pilot.MoveToTargetCell(way);
 	}
 
