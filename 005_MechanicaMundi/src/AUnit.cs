@@ -101,7 +101,7 @@ public abstract class AUnit
         return way;
     }
 
-    public (float,float) GetRouteInfo()
+    public (float dist, float time) GetRouteInfo()
     {
         (float days, float crow_miles) = Route.GetRouteInfo();
         return (days, crow_miles);

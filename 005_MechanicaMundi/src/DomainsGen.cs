@@ -1,4 +1,5 @@
 using System.Numerics;
+using Stubs;
 using Utils;
 
 namespace MechanicaMundi

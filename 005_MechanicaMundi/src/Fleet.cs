@@ -2,22 +2,6 @@ using Utils;
 
 namespace MechanicaMundi
 {
-    public enum SailingModes
-    {
-        InPort,
-        InRoute,
-        CoastalSailing,
-        Course,
-    }
-
-    public enum Sails
-    {
-        Anchor,
-        Drift,
-        ReefSails,
-        FullSails
-    }
-
     /// <summary>
     /// Fleet of ships driven by one pilot; the pilot type depends on whether the adelantado is a
     /// Player.

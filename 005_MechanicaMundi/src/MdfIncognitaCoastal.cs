@@ -19,7 +19,7 @@ public class MdfIncognitaCoastal : AModifier
     /// </summary>
     public override void NewCell()
     {
-        if (Fleet.SailingArea == SailingAreaTypes.Coastal && Fleet.IncognitaWaters)
+        if (Fleet.SailingArea == SailingAreas.Coastal && Fleet.IncognitaWaters)
         {
             IsActive = true;
         }

@@ -66,8 +66,8 @@ public class Navigator
 	private void UpdateSailingArea()
 	{
 		Regions region = Terra.Region(Fleet.Coor);
-		if (region == Regions.Shore) Fleet.ChangeSailingArea(SailingAreas.Coastal);
-		else if (region == Regions.Sea) Fleet.ChangeSailingArea(SailingAreas.Ocean);
+		if (region == Regions.Coastal) Fleet.ChangeSailingArea(SailingAreas.Coastal);
+		else if (region == Regions.Ocean) Fleet.ChangeSailingArea(SailingAreas.Ocean);
 	}
 
 	/// <summary>

@@ -14,4 +14,9 @@ namespace MechanicaMundi
         Village,
         LandingPlace
     }
+
+    /// <summary>
+    /// Снабжение сеттлемента
+    /// </summary>
+    public enum SettlSupplies { Full }
 }

@@ -1,12 +1,6 @@
-using Godot;
 
 namespace MechanicaMundi
 {
-    public enum ShipTypes
-    {
-        None, Caravel
-    }
-    
     public class Ship
     {
         private readonly ShipData _shipData;

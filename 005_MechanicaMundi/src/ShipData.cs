@@ -1,4 +1,3 @@
-using Godot;
 using Newtonsoft.Json;
 
 namespace MechanicaMundi

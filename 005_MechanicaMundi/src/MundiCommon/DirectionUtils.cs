@@ -105,7 +105,7 @@ public static class DirectionUtils
 
     public static Direction GetPointsDirection(Utils.VecInt2 from, Utils.VecInt2 to)
     {
-        return GetPointsDirection(new(from.X, from.Y), new(to.X, to.Y));
+        return GetPointsDirection(new Vector2(from.X, from.Y), new Vector2(to.X, to.Y));
     }
 
     public static Direction GetPointsDirection(Vector2 from, Vector2 to)
