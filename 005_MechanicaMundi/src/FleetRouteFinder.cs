@@ -141,5 +141,5 @@ public class FleetRouteFinder(Terra terra)
 	}
 
 	// regions counted as water for the route
-	private List<Regions> SeaRegions { get; set; }
+	private List<Regions> SeaRegions { get; set; } = [Regions.Ocean, Regions.Coastal];
 }

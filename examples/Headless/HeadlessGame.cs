@@ -1,0 +1,73 @@
+using MechanicaMundi;
+using Utils;
+
+namespace Headless;
+
+/// <summary>
+/// Does the engine's part for the engine-free game: loads a world as 004 Main.LoadGame and LoadMundi
+/// do, and drives its clock as 004 Tempus does, at the first temp.
+/// </summary>
+public class HeadlessGame
+{
+    private const int FramesPerHour = 10;
+
+    public Mundi Mundi { get; }
+    /// <summary>Real seconds per game hour, as Tempus.AdjustTimeScale sets it.</summary>
+    public float GameHour { get; }
+    public int HoursPassed { get; private set; }
+
+    private int _hour;
+    private float _hourFract;
+
+    /// <param name="mundiPath">The folder whose MundiData.otd is read: a baked world or an autosave.</param>
+    public HeadlessGame(string mundiPath, string bakedMundos, IImagoMundi view)
+    {
+        var mundiData = JsonUtils.Deserialize<MundiData>(File.ReadAllText(Path.Combine(mundiPath, "MundiData.otd")))!;
+        string mundiFolder = Path.Combine(bakedMundos, mundiData.MundiName);
+        Mundi = new Mundi(mundiData, mundiFolder, view);
+
+        var unitSpeed = 0.4f * Mundi.Terra.CellSize.X / 3;
+        var ratio = 10f / (60f * Mundi.Terra.DegreeInPixel.X);
+        GameHour = ratio / unitSpeed;
+        Gl.SetGameHour(GameHour);
+
+        string settingsPath = Path.Combine(mundiFolder, "GameSettings.otd");
+        if (File.Exists(settingsPath))
+            Gl.UpdateGameSettings(JsonUtils.Deserialize<GameSettings>(File.ReadAllText(settingsPath))!);
+        File.WriteAllText(settingsPath, JsonUtils.Serialize(Gl.GameSettings));
+        Mundi.UpdateGameSettings();
+        view.UpdateGameSettings();
+        Mundi.SetStartPosition();
+    }
+
+    /// <summary>One frame of Tempus._Process; temp is the frame's game speed times its length.</summary>
+    public void Frame(float temp)
+    {
+        _hourFract += temp / GameHour;
+        if (_hourFract >= 1)
+        {
+            _hourFract -= 1;
+            NewHour();
+        }
+        Mundi.Chronos.MundiProcess(temp, _hourFract);
+        Mundi.Chronos.Process();
+    }
+
+    private void NewHour()
+    {
+        if (_hour == 24)
+        {
+            _hour = 0;
+            Mundi.Chronos.NewDay();
+        }
+        Mundi.Chronos.NewHour();
+        _hour++;
+        HoursPassed++;
+    }
+
+    public void RunHours(int hours)
+    {
+        int end = HoursPassed + hours;
+        while (HoursPassed < end) Frame(GameHour / FramesPerHour);
+    }
+}
