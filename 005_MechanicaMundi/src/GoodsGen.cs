@@ -58,13 +58,29 @@ namespace MechanicaMundi
 
         public void CalcGoods(Dictionary<GoodsTypes, int> radiuses) 
         {
-            List<LandData> continents = new List<LandData>();
-            List<LandData> islands = new List<LandData>();
-            List<LandData> largeIslands = new List<LandData>();            
+            List<LandData> continents = LandsOfType(LandTypes.Continent);
+            List<LandData> islands = LandsOfType(LandTypes.Island);
+            List<LandData> largeIslands = LandsOfType(LandTypes.LargeIsland);            
             CalcContinentalGoods(continents, radiuses);
             CalcIslandsGoods(islands, largeIslands);
             RecalsSettlGoods();
         }
+
+        /// <summary>
+        /// The world's lands whose land mass has the given type.
+        /// </summary>
+        private List<LandData> LandsOfType(LandTypes landType) =>
+            _mundiData.LandsData.Where(ld => Terra.LandMassesTypes.TryGetValue(ld.LandNum, out var t) && t == landType).ToList();
+
+        /// <summary>
+        /// Adds a source of the goods on a random cell of the land.
+        /// </summary>
+        private void AddGoodsSource(LandData land, GoodsTypes goodsType) =>
+            land.GoodsSourcesData.Add(new GoodsSourceData()
+            {
+                GoodsType = goodsType,
+                Coor = ListUtils.GetRandomItem(Terra.GetLandCells(land.LandNum).ToList())
+            });
 
         private void CalcContinentalGoods(List<LandData> continents, Dictionary<GoodsTypes, int> radiuses)
         {            
@@ -77,7 +93,9 @@ namespace MechanicaMundi
                 GoodsTypes.Dyewood,
             };            
 
-            int count = 0;
+            // One goods type per continent: weighted extra types are drawn when there are more
+            // continents than types.
+            int count = continents.Count;
             int needCount = count - goodsTypes.Count;
             int maxValueOfProb = probabilitis.Values.Sum();
 
@@ -94,8 +112,7 @@ namespace MechanicaMundi
             Queue<GoodsTypes> goodsList = goodsTypes.ShuffleListToQueue();
 
             foreach (LandData continent in continents)
-            { 
-            }
+                AddGoodsSource(continent, goodsList.Dequeue());
         }
 
         /// <summary>
@@ -128,20 +145,9 @@ namespace MechanicaMundi
             var largeLands = largeIslands.GetRandomList(countInGame[GoodsTypes.Spices]);
 
             foreach (LandData ld in lands)
-            {
-                GoodsSourceData gsd = new GoodsSourceData()
-                {
-                    GoodsType = GoodsTypes.Perl
-                };                
-            }
-
+                AddGoodsSource(ld, GoodsTypes.Perl);
             foreach (LandData ld in largeLands)
-            {
-                GoodsSourceData gsd = new GoodsSourceData()
-                {
-                    GoodsType = GoodsTypes.Spices
-                };
-            }
+                AddGoodsSource(ld, GoodsTypes.Spices);
         }
 
         public void RecalsSettlGoods() { }

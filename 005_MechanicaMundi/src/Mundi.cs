@@ -137,10 +137,11 @@ public class Mundi{
     }
 
     /// <summary>
-    /// Writes only the MundiData held in memory and the global settings, so state not mirrored back
-    /// into MundiData is not saved.
+    /// Writes the MundiData held in memory, with the current date, and the global settings; other
+    /// state not mirrored back into MundiData is not saved.
     /// </summary>
     public void AutoSave(){
+        MundiData.Date = Chronos.CurrentDate;
         var jsonMundiData = JsonUtils.Serialize(MundiData);
         File.WriteAllText(Path.Combine(SaveFolder, "MundiData.otd"), jsonMundiData);
         var jsonGameSettings = JsonUtils.Serialize(Gl.GameSettings);

@@ -147,7 +147,7 @@ public class BsHomeWay : ABotSailing
 
     private void SgnlRouteFinished()
     {
-        if (_fleet.BaySettlement == BotAdel.HomePort)
+        if (Navigator.TryGetBaySettlement(_fleet.Coor, out var bay) && bay == BotAdel.HomePort)
         {
             AddLog(" fleet finished in home port");
             _fleet.EnterPort();
