@@ -77,7 +77,7 @@ public partial class BackgroundSounds : Node
 	private void FocalUnit_OnNewCell()
 	{
 		if(FocalUnit is not Fleet fleet)	return;
-		if(fleet.SailingMode == SailingModes.Port)
+		if(fleet.SailingMode == SailingModes.InPort)
 			PlayPortSounds();
 		else
 			PlayAreaSounds(fleet.SailingArea);
@@ -88,13 +88,13 @@ public partial class BackgroundSounds : Node
 		if (e.OldSailingMode == e.NewSailingMode) return;
 		// In the home port the home theme takes priority over port or area music.
 		if(Player.IsInHomePort)	return;
-		if(e.NewSailingMode == SailingModes.Port)
+		if(e.NewSailingMode == SailingModes.InPort)
 		{
 			PlayPortSounds();
 		}
 		// Leaving port switches to the music of the current sailing area; changes between other
 		// modes play nothing new.
-		if(e.OldSailingMode == SailingModes.Port)
+		if(e.OldSailingMode == SailingModes.InPort)
 		{
 			PlayAreaSounds(fleet.SailingArea);
 		}
@@ -111,10 +111,9 @@ public partial class BackgroundSounds : Node
 	}
 	private void PlayAreaSounds(SailingAreas area)
 	{
-		// High seas and ocean share one category; any other area pauses the music.
+		// The ocean and the bay have their own categories; any other area pauses the music.
 		switch (area)
 		{
-			case SailingAreas.HighSeas:
 			case SailingAreas.Ocean:
 				Jukebox.Instance.PlayCategory("Ocean", true);
 				break;

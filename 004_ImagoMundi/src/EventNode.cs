@@ -43,12 +43,12 @@ public partial class EventNode : Control
         this.Show();
         switch (ev.GameEventType)
         {
-            case GameEventTypes.НативнаяГавань:
+            case GameEventTypes.NativePort:
                 var evNativePortView = new EvNativePortView(EventPnl, ev);
                 EventPnl.DisplayEvent(evNativePortView);
                 break;
 
-            case GameEventTypes.ПосадкаНаБерег:
+            case GameEventTypes.LandingPlace:
                 var evLandingPlaceView = new EvLandingPlaceView(EventPnl, ev);
                 EventPnl.DisplayEvent(evLandingPlaceView);
                 break;

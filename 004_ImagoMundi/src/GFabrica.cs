@@ -3,7 +3,6 @@ using Godot;
 using OmResources;
 using Utils;
 using HexTerra;
-using Tools;
 using GodotUtils;
 namespace ImagoMundi;
 
@@ -69,7 +68,7 @@ internal static class GFabrica{
         return relative_scale * Vector2.One * CellSize.X / texture.GetHeight();
     }
 
-    public static Vector2 GetRelativeScaleXY(Texture2D texture, float relative_scale){
+    public static Vector2 GetRelativeScaleXY(this Texture2D texture, float relative_scale){
         // Non-uniform: width and height are each fitted to the cell, so the aspect ratio can
         // change.
         Vector2 cell_scale = new(CellSize.X / texture.GetWidth(), CellSize.Y / texture.GetHeight());

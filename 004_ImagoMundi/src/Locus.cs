@@ -2,7 +2,6 @@ using Godot;
 using GodotUtils;
 using HexTerra;
 using MechanicaMundi;
-using MechanicaMundi.Gl;
 using Utils;
 using System.IO;
 namespace ImagoMundi;
@@ -93,7 +92,7 @@ public partial class Locus : Node2D
 
     public void UpdateGameSettings()
     {
-        fog2Mat.SetShaderParameter("locus_range", GameSettings.LocusRange);
+        fog2Mat.SetShaderParameter("locus_range", Gl.GameSettings.LocusRange);
         LocusSettlLayer.UpdateGameSettings();
         TerrainLayer.UpdateGameSettings();
         LocusUnitsLayer.UpdateGameSettings();

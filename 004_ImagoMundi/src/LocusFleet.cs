@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using Utils;
 using static MechanicaMundi.AUnit;
-using static MechanicaMundi.ShallowCoast;
 using Vector2 = Godot.Vector2;
 
 
@@ -156,7 +155,7 @@ namespace ImagoMundi
 		}
 		private void CheckShallow()
 		{ 
-			if ( Fleet.SailingArea == SailingAreas.Deep ) return;
+			if ( Fleet.SailingArea == SailingAreas.Ocean ) return;
 			Vector2 dir = Compass.VectorFromCourse(Fleet.Course).ToGDVec2();
 			Vector2 posFront = FleetSprite.Position + controlShallowRadius * dir;
 			if ( Locus.GetDepth(posFront) < 0.1f ) 
@@ -184,18 +183,18 @@ namespace ImagoMundi
 			CoastalSpritesClear();
 			// Free sailing starts from a two-point line, which the mouse then edits. Both
 			// autopilot modes hide any running fade before drawing their own line.
-			if (Fleet.SailingMode == SailingModes.FreeSailing)
+			if (Fleet.SailingMode == SailingModes.Course)
 			{
 				ClearCourseLine();
 				course_line.AddPoint(FleetSprite.Position);
 			}
-			else if (Fleet.SailingMode == SailingModes.AutopilotRout)
+			else if (Fleet.SailingMode == SailingModes.InRoute)
 			{
 				course_line.Show();
 				StopShowCourseLine(); 
 				DisplayRoute();
 			}
-			else if (Fleet.SailingMode == SailingModes.AutopilotCostal)
+			else if (Fleet.SailingMode == SailingModes.CoastalSailing)
 			{
 				course_line.Show();
 				StopShowCourseLine();
@@ -301,12 +300,12 @@ namespace ImagoMundi
 
 		public void SgnlAutopilotTargetPointReached()
 		{
-			if(Fleet.SailingMode == SailingModes.AutopilotRout)
+			if(Fleet.SailingMode == SailingModes.InRoute)
 			{ 
 				DisplayRoute();
 				return;
 			}
-			if ((Fleet.SailingMode == SailingModes.AutopilotCostal))
+			if ((Fleet.SailingMode == SailingModes.CoastalSailing))
 			{ 
 				DisplayCoastalSailing(); 
 				return;
@@ -327,7 +326,7 @@ namespace ImagoMundi
 					return;
 				} 
 			}
-			else if(Fleet.SailingMode == SailingModes.FreeSailing)
+			else if(Fleet.SailingMode == SailingModes.Course)
 			{
 				if (movingFromShallow)
 				{ 
@@ -413,7 +412,7 @@ namespace ImagoMundi
 			// Point 0 always follows the fleet, so the course line is drawn from the ship's
 			// current position.
 			course_line.SetPointPosition(0, pos);
-			if (Fleet.SailingMode == SailingModes.FreeSailing) CheckShallow();
+			if (Fleet.SailingMode == SailingModes.Course) CheckShallow();
 
 		}
 	}

@@ -42,7 +42,7 @@ internal partial class LocusSettl : Sprite2D
         Position = VecUtils.ToGDVec2(data.LocusPosition);
         Scale = GFabrica.GetRelativeScaleX(Texture, data.LocusScale);
 
-        if(data.NationType == NationTypes.Country)
+        if(data.NationType == NationTypes.ExplorerNation)
         {
             flagMat = (ShaderMaterial)Flag.Material.Duplicate();
             var cfg = OmResources.ResSettlements.GetSettlCfg(_settlement.SettlType, data.LocusTexName);
@@ -58,9 +58,9 @@ internal partial class LocusSettl : Sprite2D
         {
             Flag.QueueFree();
 
-            if (data.SettlType == SettlTypes.PortOnly)
+            if (data.SettlType == SettlTypes.LandingPlace)
             {
-                Texture = OmResources.ResSettlements.GetLocusTexture(SettlTypes.PortOnly, "landingPlace.png");
+                Texture = OmResources.ResSettlements.GetLocusTexture(SettlTypes.LandingPlace, "landingPlace.png");
             }
             else
             {
@@ -155,9 +155,9 @@ internal partial class LocusSettl : Sprite2D
     }
     public void SgnlSailingModeChanged(object sender, Fleet.SailingModeChangedEventArgs e)
     {
-        // NoSail counts as ported wherever the fleet is; otherwise the button state follows
+        // In port counts as ported wherever the fleet is; otherwise the button state follows
         // whether the fleet lies on the port cell.
-        if (FocalFleet.SailingMode == SailingModes.NoSail)
+        if (FocalFleet.SailingMode == SailingModes.InPort)
         {
             ChangeFleetPortState(FleetPortState.Ported);
         }

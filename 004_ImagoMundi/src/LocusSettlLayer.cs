@@ -7,7 +7,6 @@ using Utils;
 using MechanicaMundi;
 using HexTerra;
 
-using DatAssets;
 
 
 public partial class LocusSettlLayer : Node2D

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Utils;
 using MechanicaMundi;
 
-using DatAssets;
 
 
 public partial class LocusUnitsLayer : Node2D

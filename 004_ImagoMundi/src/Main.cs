@@ -4,7 +4,7 @@ using Godot;
 using Utils;
 using MechanicaMundi;
 using HexTerra;
-using static MundiResourcesLoader;
+using static ImagoMundi.MundiResourcesLoader;
 using static Godot.GD;
 using OmResources;
 

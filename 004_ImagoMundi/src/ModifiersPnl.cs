@@ -60,7 +60,7 @@ public partial class ModifiersPnl : MarginContainer
 		var icon = new TextureRect()
 		{
 			CustomMinimumSize = new(48, 48),
-			ExpandMode = TextureRect.ExpandModeEnum.KeepAspect,
+			StretchMode = TextureRect.StretchModeEnum.KeepAspect,
 			Texture = ResUnits.GetModifierIcon(mod.ModifierName),
 			TooltipText = mod.Info,
 		};

@@ -31,7 +31,7 @@ public partial class PadronIntroductionPnl : MarginContainer
 	{
 	}
 
-	public void Activate(bool activate, string text, Texture2D texture)
+	public void Activate(bool activate, string text = null, Texture2D texture = null)
 	{
 		if (activate)
 		{

@@ -52,11 +52,11 @@ public partial class PortPie : TextureRect
         _fleet.OnSailingModeChanged += SgnlSailingModeChanged;
         // Only refreshes the picture when already docked; showing or hiding waits for the next
         // mode change.
-        if (_fleet.SailingMode == MechanicaMundi.SailingModes.Settlement) UpdateCentralTxture();
+        if (_fleet.SailingMode == MechanicaMundi.SailingModes.InPort) UpdateCentralTxture();
     }
     public void SgnlSailingModeChanged(object sender, MechanicaMundi.Fleet.SailingModeChangedEventArgs e)
     {
-        if (_fleet.SailingMode == MechanicaMundi.SailingModes.Settlement)
+        if (_fleet.SailingMode == MechanicaMundi.SailingModes.InPort)
         {
             this.Show();
             UpdateCentralTxture();
@@ -84,7 +84,7 @@ public partial class PortPie : TextureRect
             bt_port.TextureNormal = village_tex;
             bt_port.TextureHover  = village_hover_tex;
         }
-        else if (port.SettlType == MechanicaMundi.SettlTypes.Bay)
+        else if (port.SettlType == MechanicaMundi.SettlTypes.LandingPlace)
         {
             bt_port.TextureNormal = bay_tex;
             bt_port.TextureHover  = bay_hover_tex;

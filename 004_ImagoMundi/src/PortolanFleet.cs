@@ -139,7 +139,7 @@ public partial class PortolanFleet : Node2D
     #region Signals ----------------------------------------------------------------------------------------------------------------------------------------------
     public void SgnlNewCell()
     {
-        if( _fleet.SailingMode != SailingModes.Stop && !_fleet.Route.IsEmpty )
+        if( _fleet.SailingMode != SailingModes.InPort && !_fleet.Route.IsEmpty )
         {
             // While sailing on a route, the first sector is recomputed from the current cell to
             // its end, and the result arrives later in the callback.
@@ -152,7 +152,7 @@ public partial class PortolanFleet : Node2D
     }
     public void SgnlSailingModeChanged(object sender, Fleet.SailingModeChangedEventArgs e)
     {
-        if( _fleet.SailingMode == SailingModes.Sailing )
+        if( _fleet.SailingMode == SailingModes.Course )
             ChangeState(State.SetCourse);
     }
     public void UpdateSector0(Route route) { _fleet.UpdateSector0(route); }

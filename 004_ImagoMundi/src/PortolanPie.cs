@@ -126,17 +126,17 @@ namespace ImagoMundi
             NavigationLayer.ChangeState(NavigationLayer.State.Course);
         }
         /// <summary>
-        /// Oars share the furled-sails icon.
+        /// Drifting shares the furled-sails icon with the anchor.
         /// </summary>
         public void SgnlSetSails()
         {
             switch (_fleet.Sails)
             {
-                case Sails.SailsOff:
-                case Sails.OARs:
+                case Sails.Anchor:
+                case Sails.Drift:
                     bt_center.Icon = off_sails_tex;
                     break;
-                case Sails.QuarterSails:
+                case Sails.ReefSails:
                     bt_center.Icon = reef_sails_tex;
                     break;
                 case Sails.FullSails:
@@ -156,13 +156,14 @@ namespace ImagoMundi
         }
         void UpdateSailingArea()
         {
-            // Land allows anchoring and coastal sailing. Coast allows only coastal sailing.
-            if (_fleet.SailingArea == SailingAreas.land)
+            // A bay (a port cell) allows anchoring and coastal sailing. Coastal waters allow only
+            // coastal sailing.
+            if (_fleet.SailingArea == SailingAreas.Bay)
             {
                 bt_anchor.Show();
                 bt_coastal.Show();
             }
-            if (_fleet.SailingArea == SailingAreas.coast)
+            if (_fleet.SailingArea == SailingAreas.Coastal)
             {
                 bt_coastal.Show();
             }
@@ -178,21 +179,21 @@ namespace ImagoMundi
             bt_inRoute.SetPressedNoSignal(false);
             bt_coastal.SetPressedNoSignal(false);
             bt_anchor.SetPressedNoSignal(false);
-            if (_fleet.SailingMode == SailingModes.course)
+            if (_fleet.SailingMode == SailingModes.Course)
             {
                 bt_course.SetPressedNoSignal(true);
                 // Entering course mode also puts the navigation layer back into steering.
                 NavigationLayer.ChangeState(NavigationLayer.State.Course);
             }
-            else if (_fleet.SailingMode == SailingModes.inRoute)
+            else if (_fleet.SailingMode == SailingModes.InRoute)
             {
                 bt_inRoute.SetPressedNoSignal(true);
             }
-            else if (_fleet.SailingMode == SailingModes.coastalSailing)
+            else if (_fleet.SailingMode == SailingModes.CoastalSailing)
             {
                 bt_coastal.SetPressedNoSignal(true);
             }
-            else if (_fleet.SailingMode == SailingModes.anchor)
+            else if (_fleet.SailingMode == SailingModes.InPort)
             {
                 // In anchor mode no mode button is pressed. The centre icon shows the harbour
                 // settlement instead.
@@ -210,7 +211,7 @@ namespace ImagoMundi
             else bt_inRoute.Show();
         }
         /// <summary>
-        /// Only City, Fort, Village and Bay change the icon. Any other type keeps the previous
+        /// Only City, Fort, Village and LandingPlace change the icon. Any other type keeps the previous
         /// icon.
         /// </summary>
         void UpdateCentralTexture()
@@ -231,7 +232,7 @@ namespace ImagoMundi
                 bt_center.Icon = village_tex;
                 bt_center.Icon = village_hover_tex;
             }
-            if (settlement.SettlType == SettlTypes.Bay)
+            if (settlement.SettlType == SettlTypes.LandingPlace)
             {
                 bt_center.Icon = bay_tex;
                 bt_center.Icon = bay_hover_tex;
@@ -246,7 +247,7 @@ namespace ImagoMundi
             if (pressed) {
                 // Stop the autopilot before switching, so it no longer steers under the new mode.
                 _fleet.AutoPilot.Stop();
-                _fleet.ChangeSailingMode(SailingModes.course);
+                _fleet.ChangeSailingMode(SailingModes.Course);
             }
             else
             {

@@ -77,17 +77,17 @@ public partial class SailingPie2 : TextureRect
     {
         switch (_fleet.Sails)
         {
-            // Stop leaves the icon as it was.
-            case Sails.Stop:
+            // Anchor leaves the icon as it was.
+            case Sails.Anchor:
                 break;
-            case Sails.Doldrums:
-            case Sails.Off:
+            case Sails.Drift:
+            case Sails.None:
                 FleetIcon.Texture = off_sails_tex;
                 break;
-            case Sails.Attenuated:
+            case Sails.ReefSails:
                 FleetIcon.Texture = reefs_sails_tex;
                 break;
-            case Sails.Full:
+            case Sails.FullSails:
                 FleetIcon.Texture = full_sails_tex;
                 break;
         }
@@ -104,9 +104,9 @@ public partial class SailingPie2 : TextureRect
         bt_coastal.SetPressedNoSignal(false);
         bt_anchor.SetPressedNoSignal(false);
         
-        // Idle hides the whole widget and returns before the sailing area is checked, so button
-        // visibility is refreshed only for non-idle modes.
-        if (_fleet.SailingMode == SailingModes.Idle)
+        // In port the whole widget is hidden and returns before the sailing area is checked, so
+        // button visibility is refreshed only for modes at sea.
+        if (_fleet.SailingMode == SailingModes.InPort)
         {
             Hide();
             return;
@@ -119,11 +119,11 @@ public partial class SailingPie2 : TextureRect
             bt_course.SetPressedNoSignal(true);
         }
 
-        if (_fleet.SailingMode == SailingModes.Route)
+        if (_fleet.SailingMode == SailingModes.InRoute)
         {
             bt_inRoute.SetPressedNoSignal(true);
         }
-        else if (_fleet.SailingMode == SailingModes.Coastal)
+        else if (_fleet.SailingMode == SailingModes.CoastalSailing)
         {
             bt_coastal.SetPressedNoSignal(true);
         }
@@ -139,7 +139,7 @@ public partial class SailingPie2 : TextureRect
     public void SgnlNewCell()
     {
         // Both area buttons are hidden first because UpdateSailingArea only ever shows them;
-        // without this they would stay visible after leaving open sea or a bay.
+        // without this they would stay visible after leaving a bay or coastal waters.
         bt_anchor.Hide();
         bt_coastal.Hide();
 
@@ -148,15 +148,15 @@ public partial class SailingPie2 : TextureRect
 
     private void UpdateSailingArea()
     {
-        // Open sea allows anchoring and coastal sailing; a bay allows coastal sailing only; any
-        // other area leaves both hidden.
-        if (_fleet.SailingArea == SailingAreas.Open)
+        // A bay (a port cell) allows anchoring and coastal sailing; coastal waters allow coastal
+        // sailing only; any other area leaves both hidden.
+        if (_fleet.SailingArea == SailingAreas.Bay)
         {
             bt_anchor.Show();
             bt_coastal.Show();
         }
         
-        if (_fleet.SailingArea == SailingAreas.Bay)
+        if (_fleet.SailingArea == SailingAreas.Coastal)
         {
             bt_coastal.Show();
         }

@@ -1,4 +1,3 @@
-using MeldaNo.GodotUtils;
 using Godot;
 using GodotUtils;
 using HexTerra;
@@ -173,7 +172,7 @@ public partial class TargetsLayer : Node2D
     void DisplayCurrentContratoTarget()
     {
         // Search contracts get no destination marker.
-        if(Player.HasContrato && Player.Contrato.ContratoType != MechanicaMundi.ContratoTypes.Search)
+        if(Player.HasContrato && Player.Contrato.ContratoType != MechanicaMundi.ContratoTypes.Busqueda)
         {
             var res = DisplayTarget(PadronReal.GetDisPos(Terra.CellCenter(Player.Contrato.TargetCell)), Colors.Green, $"");
             Sprite2D sprt = res.sprt;

@@ -1,5 +1,4 @@
 using Godot;
-using GodotUtils.SaveData;
 using OmResources;
 
 

@@ -1,10 +1,8 @@
 using Godot;
-using ImagoMundi.Utils;
 using MechanicaMundi;
 using OmResources;
 using System;
 using Utils;
-using static ImagoMundi.UI_Tools.UI_Utils;
 namespace ImagoMundi;
 
 public partial class UiPadronReal : CanvasLayer

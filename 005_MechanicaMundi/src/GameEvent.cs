@@ -12,7 +12,8 @@ namespace MechanicaMundi
         HomePort,
         NativePort,
         LandingPlace,
-        CourseOnShallow
+        CourseOnShallow,
+        Settlement
     }
     /// <summary>
     /// Типы опций.

@@ -15,5 +15,6 @@ namespace MechanicaMundi
         /// Появилась возможность зайти в порт.
         /// </summary>
         TerraOnHorizon,
+        NoFuel,
     }
 }

@@ -92,7 +92,7 @@ public class Route
 	// set of waypoints for the current sector
 	// first waypoint is always the current waypoint,
 	// the last waypoint is always the end
-	public List<WayPoint> GetSectorPoints(int idx)
+	public List<WayPoint> GetSectorPoints(int idx = 0)
 	{
 		// Throws when idx is not a valid sector index.
 		Queue<WayPoint> wayPoints = Sectors[idx].WayPoints;
