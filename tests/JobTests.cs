@@ -253,4 +253,20 @@ public class JobTests
     Assert.True(bot.VoyageChronicles.Count >= 2);
     Assert.Equal(ContratoTypes.Exploracion, bot.Contrato.ContratoType);
   }
+
+  [Fact]
+  public void WayHomeIsPlannedFromEachNewCell()
+  {
+    var game = AtSea(out _);
+    var fleet = game.Mundi.Player.Fleet;
+    int updates = 0;
+    fleet.OnHomeRouteUpdated += () => updates++;
+
+    fleet.SetCourse(-130);
+    game.RunHours(2 * 24);
+
+    Assert.True(updates > 0);
+    Assert.Equal(HomePort, fleet.HomeRoute.GetEndCoor());
+    Assert.Contains(fleet.HomeRoute.GetStartWayPoint(), game.Mundi.Terra.GetNeighbours(fleet.Coor));
+  }
 }

@@ -41,6 +41,7 @@ public partial class GameSettingsPanel : PanelContainer {
 
 	public void DisplaySettings() {
 		LocusRangeSpinBox.Value = Gl.GameSettings.LocusRange;
+		LocusFleetScaleSpinBox.Value = Gl.GameSettings.LocusFleetScale;
 		WindChangeIntervalSpinBox.Value = Gl.GameSettings.WindChangeInterval;
 	}
 

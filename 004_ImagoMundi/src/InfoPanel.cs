@@ -29,6 +29,8 @@ public partial class InfoPanel : MarginContainer
 
 	public void LoadMundi(Mundi mundi)
 	{
+		FleetPnl.DisplayFleet(mundi.Player.Fleet);
+		mundi.Player.Fleet.Quartermaster.OnFleetConditionUpdated += FleetPnl.UpdateFleetInfo;
 	}
 
 	private void ClosePanels()

@@ -60,7 +60,7 @@ internal partial class LocusSettl : Sprite2D
 
             if (data.SettlType == SettlTypes.LandingPlace)
             {
-                Texture = OmResources.ResSettlements.GetLocusTexture(SettlTypes.LandingPlace, "landingPlace.png");
+                Texture = OmResources.ResSettlements.GetLocusTexture(SettlTypes.LandingPlace, "landingPlace");
             }
             else
             {

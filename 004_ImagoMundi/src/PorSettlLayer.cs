@@ -58,9 +58,9 @@ public partial class PorSettlLayer: Node2D
                 ps.Modulate = Colors.White;
                 if (Math.Abs(ps.Position.X - global_mouse_pos.X) < 10f && 
                     Math.Abs(ps.Position.Y - global_mouse_pos.Y) < 10f &&
-                    distance > ps.Position.X - global_mouse_pos.X ) 
+                    distance > ps.Position.DistanceTo(global_mouse_pos) ) 
                 {
-                    distance = ps.Position.X - global_mouse_pos.X;
+                    distance = ps.Position.DistanceTo(global_mouse_pos);
                     currentSettl = ps;
                 }
             }

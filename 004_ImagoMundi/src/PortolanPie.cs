@@ -220,22 +220,18 @@ namespace ImagoMundi
             if (settlement.SettlType == SettlTypes.City)
             {
                 bt_center.Icon = city_tex;
-                bt_center.Icon = city_hover_tex;
             }
             if (settlement.SettlType == SettlTypes.Fort)
             {
                 bt_center.Icon = fort_tex;
-                bt_center.Icon = fort_hover_tex;
             }
             if (settlement.SettlType == SettlTypes.Village)
             {
                 bt_center.Icon = village_tex;
-                bt_center.Icon = village_hover_tex;
             }
             if (settlement.SettlType == SettlTypes.LandingPlace)
             {
                 bt_center.Icon = bay_tex;
-                bt_center.Icon = bay_hover_tex;
             }
         }
         /// <summary>

@@ -81,7 +81,7 @@ public partial class PrPie : TextureRect
 				break;
 			case State.Contrato:
 				bt_contrato.SetPressedNoSignal( true );
-				ContratoPnl.Activate( true );
+				ContratoPnl.PlayerInCasa();
 				break;
 			case State.Voyage:
 				bt_voyage.SetPressedNoSignal( true );

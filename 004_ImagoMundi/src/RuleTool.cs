@@ -10,7 +10,6 @@ using Utils;
 
 namespace ImagoMundi;
 
-[ScriptPath("res://portolan/RuleTool.cs")]
 public partial class RuleTool : Node2D{
     /// <summary>
     /// Sectors appended in order; each new leg is planned from the end of the previous one, so only

@@ -3,6 +3,7 @@ using GodotUtils;
 using HexTerra;
 using MechanicaMundi;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics.Tracing;
 using System.IO;
 using System.Xml.Schema;
@@ -57,9 +58,18 @@ public partial class TargetsLayer : Node2D
     public void DisplayCasaTargets(Dictionary<string, VecInt2> adelantadoTargets,
         (HashSet<VecInt2> cred, HashSet<VecInt2> deb) targets)
     {
-        // Clears every mark, including the current contract marker, and draws none back in this
-        // method.
+        // Clears every mark, including the current contract marker, then draws the Casa's targets
+        // to pick from and the targets other adelantados already hold, with their names.
         ClearTargetsMarks();
+        foreach (var cell in targets.cred.Concat(targets.deb))
+            CasaTargetSprites.Add(DisplayTarget(PadronReal.GetDisPos(Terra.CellCenter(cell)), Colors.Olive).sprt, cell);
+        foreach (var (name, cell) in adelantadoTargets)
+        {
+            if (cell == VecInt2.None) continue;
+            var (sprt, lbl) = DisplayTarget(PadronReal.GetDisPos(Terra.CellCenter(cell)), Colors.Gray, name);
+            AdelantadoTargets.Add(sprt);
+            AdelantadoLabels.Add(lbl);
+        }
     }
 
     public void SelectTarget() => _selectMode = true;

@@ -93,7 +93,7 @@ public partial class TestPortolanLayer : Node2D
 
     private void DisplayTargets(Fleet fleet)
     {
-        SprTargets[fleet].Position = fleet.Route.GetEndCoor().ToGDVec2();
+        SprTargets[fleet].Position = Terra.CellCenter(fleet.Route.GetEndCoor()).ToGDVec2();
     }
 
     private void DisplayRoutes(Fleet fleet)

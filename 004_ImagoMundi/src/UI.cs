@@ -98,10 +98,9 @@ namespace ImagoMundi
 
         public void AcceptGameSettings()
         {
-            // The panel is closed before Main applies the settings, so accepting always leaves the
-            // panel hidden.
+            // The panel has already set the global settings; in the main menu no world is loaded
+            // to take them, so accepting only closes the panel.
             CloseGameSettingsPanel();
-            main.UpdateGameSettings();
         }
 
         public void CloseGameSettingsPanel()

@@ -41,6 +41,7 @@ public partial class UiImagoMundi : CanvasLayer
     private Control[] allUiNodes;
 
     private TopPnl TopPnl;
+    private InfoPanel InfoPanel;
     private MapsPnl MapsPnl;
     public ModifiersPnl ModifiersPnl;
     public NoticeNode NoticeNode;
@@ -55,6 +56,7 @@ public partial class UiImagoMundi : CanvasLayer
     {
         ModifiersPnl = GetNode<ModifiersPnl>("ModifiersPnl");
         TopPnl = GetNode<TopPnl>("TopPnl");
+        InfoPanel = GetNode<InfoPanel>("InfoPanel");
         MapsPnl = GetNode<MapsPnl>("MapsPnl");
         ArmillarySphere = GetNode<ArmillarySphere>("SphereContainer/ArmillarySphere");
         UiCompass = GetNode<UiCompass>("CompassContainer/UiCompass");
@@ -187,6 +189,7 @@ public partial class UiImagoMundi : CanvasLayer
         Player = mundi.Player;
 
         TopPnl.LoadMundi(mundi);
+        InfoPanel.LoadMundi(mundi);
         TasksPanel.LoadMundi(mundi);
 
         Player.OnPlayerInCasa += OnPlayerInCasa;

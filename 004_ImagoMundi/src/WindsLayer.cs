@@ -8,7 +8,6 @@ using Utils;
 
 namespace ImagoMundi;
 
-[ScriptPath("res://portolan/WindsLayer.cs")]
 public partial class WindsLayer : Node2D{
 
     private Terra Terra;

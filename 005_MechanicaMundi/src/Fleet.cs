@@ -102,7 +102,7 @@ namespace MechanicaMundi
         
         /// <summary>
         /// Coor is updated before Navigator and Quartermaster run, so both see the new cell;
-        /// subscribers are notified last.
+        /// subscribers are notified before the way home is requested.
         /// </summary>
         public override void NewCell(VecInt2 coor)
         {
@@ -110,7 +110,20 @@ namespace MechanicaMundi
             Navigator.FleetNewCell();
             Quartermaster.NewCell();            
             OnNewCell?.Invoke();            
+            UpdateHomeRoute();
         }
+
+        /// <summary>
+        /// The way back to the home port is planned anew from each cell; the route arrives later,
+        /// deferred.
+        /// </summary>
+        private void UpdateHomeRoute() =>
+            Navigator.GetFleetDeferredRoute(Coor, Adelantado.HomePort.PortCoor, route =>
+            {
+                HomeRoute.Clear();
+                HomeRoute.AddRoute(route);
+                OnHomeRouteUpdated?.Invoke();
+            });
 
         public void ActivateEvent(AGameEvent ev) { if (ev != null) OnEventActivated?.Invoke(ev); }
         public void Notify(NoticeTypes notice) { OnNotice?.Invoke(notice); }
