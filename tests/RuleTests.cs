@@ -21,7 +21,7 @@ public class RuleTests
     Assert.True(fleet.InLeventik);
     Assert.Contains(fleet.ActiveModifiers, m => m.ModifierName == "Leventik");
     Assert.True(fleet.Quartermaster.Enthusiasm < 100);
-    Assert.True(fleet.Speed < 1);
+    Assert.True(fleet.Speed < fleet.MeanPolarSpeed);
   }
 
   [Fact]
