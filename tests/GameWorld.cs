@@ -12,34 +12,34 @@ namespace Tests;
 /// </summary>
 internal static class GameWorld
 {
-  public static readonly string Root;
+    public static readonly string Root;
 
-  static GameWorld()
-  {
-    var dir = new DirectoryInfo(AppContext.BaseDirectory);
-    while (!Directory.Exists(Path.Combine(dir.FullName, "CONFIGS"))) dir = dir.Parent!;
-    Root = dir.FullName;
-    Configs.LoadConfigs(Path.Combine(Root, "CONFIGS"));
-  }
+    static GameWorld()
+    {
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(dir.FullName, "CONFIGS"))) dir = dir.Parent!;
+        Root = dir.FullName;
+        Configs.LoadConfigs(Path.Combine(Root, "CONFIGS"));
+    }
 
-  public static string BakedMundos(string folder) => Path.Combine(folder, "baked_mundos");
-  public static string Autosaves(string folder) => Path.Combine(folder, "autosaves");
+    public static string BakedMundos(string folder) => Path.Combine(folder, "baked_mundos");
+    public static string Autosaves(string folder) => Path.Combine(folder, "autosaves");
 
-  public static HeadlessGame NewGame(out string folder)
-  {
-    folder = Path.Combine(Path.GetTempPath(), "mundi-tests", Guid.NewGuid().ToString("N"));
-    var world = Path.Combine(BakedMundos(folder), "Caribe");
-    Directory.CreateDirectory(world);
-    foreach (var file in Directory.GetFiles(Path.Combine(Root, "MUNDOS/baked_mundos/Caribe")))
-      File.Copy(file, Path.Combine(world, Path.GetFileName(file)));
-    return Load(folder, world);
-  }
+    public static HeadlessGame NewGame(out string folder)
+    {
+        folder = Path.Combine(Path.GetTempPath(), "mundi-tests", Guid.NewGuid().ToString("N"));
+        var world = Path.Combine(BakedMundos(folder), "Caribe");
+        Directory.CreateDirectory(world);
+        foreach (var file in Directory.GetFiles(Path.Combine(Root, "MUNDOS/baked_mundos/Caribe")))
+            File.Copy(file, Path.Combine(world, Path.GetFileName(file)));
+        return Load(folder, world);
+    }
 
-  public static HeadlessGame Load(string folder, string mundiPath)
-  {
-    var view = new ConsoleImagoMundi(Autosaves(folder), TextWriter.Null);
-    var game = new HeadlessGame(mundiPath, BakedMundos(folder), view);
-    view.Mundi = game.Mundi;
-    return game;
-  }
+    public static HeadlessGame Load(string folder, string mundiPath)
+    {
+        var view = new ConsoleImagoMundi(Autosaves(folder), TextWriter.Null);
+        var game = new HeadlessGame(mundiPath, BakedMundos(folder), view);
+        view.Mundi = game.Mundi;
+        return game;
+    }
 }

@@ -9,79 +9,79 @@ namespace Tests;
 /// </summary>
 public class RuleTests
 {
-  [Fact]
-  public void SailingIntoTheWindIsSlowAndTiresTheCrew()
-  {
-    var game = GameWorld.NewGame(out _);
-    var fleet = game.Mundi.Player.Fleet;
-    fleet.LeavePort();
-    fleet.SetCourse(50);
-    game.RunHours(24);
+    [Fact]
+    public void SailingIntoTheWindIsSlowAndTiresTheCrew()
+    {
+        var game = GameWorld.NewGame(out _);
+        var fleet = game.Mundi.Player.Fleet;
+        fleet.LeavePort();
+        fleet.SetCourse(50);
+        game.RunHours(24);
 
-    Assert.True(fleet.InLeventik);
-    Assert.Contains(fleet.ActiveModifiers, m => m.ModifierName == "Leventik");
-    Assert.True(fleet.Quartermaster.Enthusiasm < 100);
-    Assert.True(fleet.Speed < fleet.MeanPolarSpeed);
-  }
+        Assert.True(fleet.InLeventik);
+        Assert.Contains(fleet.ActiveModifiers, m => m.ModifierName == "Leventik");
+        Assert.True(fleet.Quartermaster.Enthusiasm < 100);
+        Assert.True(fleet.Speed < fleet.MeanPolarSpeed);
+    }
 
-  [Fact]
-  public void FleetHasABaySettlementOnlyOnAPortCell()
-  {
-    var game = GameWorld.NewGame(out _);
-    var fleet = game.Mundi.Player.Fleet;
-    Assert.Equal("Лас-Пальмас", fleet.BaySettlement.SettlName);
-    fleet.LeavePort();
-    Assert.Null(game.Mundi.Player.CurrentPort);
-    fleet.SetCourse(-130);
-    game.RunHours(24);
+    [Fact]
+    public void FleetHasABaySettlementOnlyOnAPortCell()
+    {
+        var game = GameWorld.NewGame(out _);
+        var fleet = game.Mundi.Player.Fleet;
+        Assert.Equal("Лас-Пальмас", fleet.BaySettlement.SettlName);
+        fleet.LeavePort();
+        Assert.Null(game.Mundi.Player.CurrentPort);
+        fleet.SetCourse(-130);
+        game.RunHours(24);
 
-    Assert.False(fleet.Navigator.TryGetBaySettlement(fleet.Coor, out _));
-    Assert.Throws<InvalidOperationException>(() => fleet.BaySettlement);
-    Assert.Throws<InvalidOperationException>(fleet.EnterPort);
-  }
+        Assert.False(fleet.Navigator.TryGetBaySettlement(fleet.Coor, out _));
+        Assert.Throws<InvalidOperationException>(() => fleet.BaySettlement);
+        Assert.Throws<InvalidOperationException>(fleet.EnterPort);
+    }
 
-  [Fact]
-  public void CasaScoresCellsNewToItAboveCellsItKnew()
-  {
-    var game = GameWorld.NewGame(out _);
-    var player = game.Mundi.Player;
-    var casa = player.Nation.Casa;
-    var knownOcean = casa.CognitaCells.First(c => game.Mundi.Terra.Region(c) == HexTerra.Regions.Ocean);
-    var newCoastal = new VecInt2(20, 11);
+    [Fact]
+    public void CasaScoresCellsNewToItAboveCellsItKnew()
+    {
+        var game = GameWorld.NewGame(out _);
+        var player = game.Mundi.Player;
+        var casa = player.Nation.Casa;
+        var knownOcean = casa.CognitaCells.First(c => game.Mundi.Terra.Region(c) == HexTerra.Regions.Ocean);
+        var newCoastal = new VecInt2(20, 11);
 
-    casa.VerifyVoyageResult(player, [knownOcean, newCoastal]);
+        casa.VerifyVoyageResult(player, [knownOcean, newCoastal]);
 
-    var result = Assert.Single(player.VoyageChronicles);
-    Assert.Equal(1, result.Discoveries[DiscovaryTypes.Coastal]);
-    Assert.Equal(0, result.Discoveries[DiscovaryTypes.Oceanic]);
-    Assert.Equal(1, result.SecondaryDiscoveries[DiscovaryTypes.Oceanic]);
-    Assert.Equal([newCoastal], result.DiscoveredCoastals);
-    Assert.Equal(DiscoveryPoints.GetPointsForDiscovery(DiscovaryTypes.Coastal) + DiscoveryPoints.GetPointsForSecondaryDiscovery(DiscovaryTypes.Oceanic), player.Reputation);
-    Assert.True(casa.Cartograph.IsCognita(newCoastal));
-  }
+        var result = Assert.Single(player.VoyageChronicles);
+        Assert.Equal(1, result.Discoveries[DiscovaryTypes.Coastal]);
+        Assert.Equal(0, result.Discoveries[DiscovaryTypes.Oceanic]);
+        Assert.Equal(1, result.SecondaryDiscoveries[DiscovaryTypes.Oceanic]);
+        Assert.Equal([newCoastal], result.DiscoveredCoastals);
+        Assert.Equal(DiscoveryPoints.GetPointsForDiscovery(DiscovaryTypes.Coastal) + DiscoveryPoints.GetPointsForSecondaryDiscovery(DiscovaryTypes.Oceanic), player.Reputation);
+        Assert.True(casa.Cartograph.IsCognita(newCoastal));
+    }
 
-  [Fact]
-  public void WorldThatNamesNoHomePortOrNoNationDoesNotLoad()
-  {
-    GameWorld.NewGame(out var folder);
-    var world = Path.Combine(GameWorld.BakedMundos(folder), "Caribe");
-    var file = Path.Combine(world, "MundiData.otd");
-    var data = JsonUtils.Deserialize<MundiData>(File.ReadAllText(file))!;
+    [Fact]
+    public void WorldThatNamesNoHomePortOrNoNationDoesNotLoad()
+    {
+        GameWorld.NewGame(out var folder);
+        var world = Path.Combine(GameWorld.BakedMundos(folder), "Caribe");
+        var file = Path.Combine(world, "MundiData.otd");
+        var data = JsonUtils.Deserialize<MundiData>(File.ReadAllText(file))!;
 
-    data.NationsData[1].HomePort = "Лиссабон";
-    File.WriteAllText(file, JsonUtils.Serialize(data));
-    Assert.Equal("Nation HomePort not found", Assert.Throws<InvalidOperationException>(() => GameWorld.Load(folder, world)).Message);
+        data.NationsData[1].HomePort = "Лиссабон";
+        File.WriteAllText(file, JsonUtils.Serialize(data));
+        Assert.Equal("Nation HomePort not found", Assert.Throws<InvalidOperationException>(() => GameWorld.Load(folder, world)).Message);
 
-    data.NationsData.RemoveAt(1);
-    File.WriteAllText(file, JsonUtils.Serialize(data));
-    Assert.Contains("Диогу Кан", Assert.Throws<InvalidOperationException>(() => GameWorld.Load(folder, world)).Message);
-  }
+        data.NationsData.RemoveAt(1);
+        File.WriteAllText(file, JsonUtils.Serialize(data));
+        Assert.Contains("Диогу Кан", Assert.Throws<InvalidOperationException>(() => GameWorld.Load(folder, world)).Message);
+    }
 
-  [Fact]
-  public void ConfigsRefuseAMissingShipFileAndAnUnknownModifier()
-  {
-    _ = GameWorld.Root;
-    Assert.Throws<FileNotFoundException>(() => Configs.LoadShipConfigs(Directory.CreateTempSubdirectory().FullName));
-    Assert.Throws<KeyNotFoundException>(() => Configs.GetModifireCfg("Unknown"));
-  }
+    [Fact]
+    public void ConfigsRefuseAMissingShipFileAndAnUnknownModifier()
+    {
+        _ = GameWorld.Root;
+        Assert.Throws<FileNotFoundException>(() => Configs.LoadShipConfigs(Directory.CreateTempSubdirectory().FullName));
+        Assert.Throws<KeyNotFoundException>(() => Configs.GetModifireCfg("Unknown"));
+    }
 }
