@@ -116,9 +116,9 @@ public class JobTests
         var fleet = player.Fleet;
         var known = player.Cartograph.CognitaCells.ToHashSet();
         var sailed = new List<VecInt2>();
-        var notices = new List<NoticeTypes>();
         fleet.OnNewCell += () => sailed.Add(fleet.Coor);
-        fleet.OnNotice += notices.Add;
+        var sightedFrom = new List<VecInt2>();
+        fleet.OnNotice += n => { if (n == NoticeTypes.TerraOnHorizon) sightedFrom.Add(fleet.Coor); };
         bool reefedAlongUnknownCoast = false;
         fleet.OnNewCell += () => reefedAlongUnknownCoast |= fleet.SailingArea == SailingAreas.Coastal && fleet.Sails == Sails.ReefSails;
 
@@ -131,7 +131,8 @@ public class JobTests
         Assert.Subset(player.Contrato.NewCognitaCells.ToHashSet(), discovered.ToHashSet());
         Assert.NotEmpty(player.Cartograph.HorizonShores);
         Assert.Contains("Земля!", player.Voyage.Cronista.GetLog());
-        Assert.Contains(NoticeTypes.TerraOnHorizon, notices);
+        Assert.NotEmpty(sightedFrom);
+        Assert.All(sightedFrom, c => Assert.True(game.Mundi.Terra.IsSeaRegion(c), $"land sighted from {c}"));
         Assert.True(reefedAlongUnknownCoast);
     }
 

@@ -96,10 +96,10 @@ public class Navigator
 		HashSet<VecInt2> newCoastals = [];
 		foreach (VecInt2 cell in Fleet.Neibs)
 		{
-			// Only unexplored Shore neighbours are reported, and only when there is at least one.
+			// Only unexplored Coastal neighbours are reported, and only when there is at least one.
 			if (!Cartograph.IsCognita(cell))
 			{
-				if (Terra.Region(cell) == Regions.Shore)
+				if (Terra.Region(cell) == Regions.Coastal)
 					_ = newCoastals.Add(cell);
 			}
 		}
