@@ -25,19 +25,19 @@ internal static class GameWorld
     public static string BakedMundos(string folder) => Path.Combine(folder, "baked_mundos");
     public static string Autosaves(string folder) => Path.Combine(folder, "autosaves");
 
-    public static HeadlessGame NewGame(out string folder)
+    public static HeadlessGame NewGame(out string folder, TextWriter? output = null)
     {
         folder = Path.Combine(Path.GetTempPath(), "mundi-tests", Guid.NewGuid().ToString("N"));
         var world = Path.Combine(BakedMundos(folder), "Caribe");
         Directory.CreateDirectory(world);
         foreach (var file in Directory.GetFiles(Path.Combine(Root, "MUNDOS/baked_mundos/Caribe")))
             File.Copy(file, Path.Combine(world, Path.GetFileName(file)));
-        return Load(folder, world);
+        return Load(folder, world, output);
     }
 
-    public static HeadlessGame Load(string folder, string mundiPath)
+    public static HeadlessGame Load(string folder, string mundiPath, TextWriter? output = null)
     {
-        var view = new ConsoleImagoMundi(Autosaves(folder), TextWriter.Null);
+        var view = new ConsoleImagoMundi(Autosaves(folder), output ?? TextWriter.Null);
         var game = new HeadlessGame(mundiPath, BakedMundos(folder), view);
         view.Mundi = game.Mundi;
         return game;

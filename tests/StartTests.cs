@@ -38,4 +38,32 @@ public class StartTests
         Assert.NotEqual(new VecInt2(26, 6), fleet.Coor);
         Assert.InRange(Compass.CourseFromVector(fleet.Position - start), 215, 245);
     }
+
+    [Fact]
+    public void HeadlessRunPrintsEachDayGivenAndStopsBeforeShallowWater()
+    {
+        var output = new StringWriter();
+        var game = GameWorld.NewGame(out _, output);
+        var fleet = game.Mundi.Player.Fleet;
+        var sailed = new List<VecInt2>();
+        fleet.OnNewCell += () => sailed.Add(fleet.Coor);
+        fleet.LeavePort();
+        fleet.SetCourse(-130);
+
+        int DayLines() => output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length;
+
+        game.RunDays(1);
+        Assert.Equal(1, DayLines());
+        game.RunDays(2);
+        Assert.Equal(3, DayLines());
+
+        game.RunDays(40);
+        Assert.True(game.FleetOnShallow());
+        Assert.Equal(SailingModes.Course, fleet.SailingMode);
+        Assert.True(game.Mundi.Chronos.CurrentDate < new DateTime(1499, 2, 15));
+        Assert.All(sailed, c => Assert.True(game.Mundi.Terra.IsSeaRegion(c), $"{c} is land"));
+        var stoppedAt = fleet.Position;
+        game.RunHours(24);
+        Assert.Equal(stoppedAt, fleet.Position);
+    }
 }

@@ -65,9 +65,30 @@ public class HeadlessGame
         HoursPassed++;
     }
 
+    /// <summary>
+    /// The Locus view's shallow-water stop (LocusFleet.CheckShallow): a fleet on a course whose point
+    /// just ahead lies on land or off the map is on shallow water, and the game pauses for a new course.
+    /// </summary>
+    public bool FleetOnShallow()
+    {
+        var fleet = Mundi.Player.Fleet;
+        if (fleet.SailingMode != SailingModes.Course) return false;
+        var ahead = fleet.Position + 0.2f * Mundi.Terra.CellSize.X * Compass.VectorFromCourse(fleet.Course);
+        var cell = Mundi.Terra.CoorFromPoint(ahead);
+        return ahead.X < 0 || ahead.Y < 0 || ahead.X >= Mundi.Terra.MapSize.X || ahead.Y >= Mundi.Terra.MapSize.Y
+            || cell == VecInt2.None || Mundi.Terra.IsLandRegion(cell);
+    }
+
+    /// <summary>
+    /// Runs the given days, each through its day change, which is handled when the hour after its
+    /// midnight starts, as in Tempus.NewHour.
+    /// </summary>
+    public void RunDays(int days) => RunHours(days * 24 + 1 - HoursPassed % 24);
+
+    /// <summary>Runs the clock for the given hours, or until the fleet is stopped on shallow water.</summary>
     public void RunHours(int hours)
     {
         int end = HoursPassed + hours;
-        while (HoursPassed < end) Frame(GameHour / FramesPerHour);
+        while (HoursPassed < end && !FleetOnShallow()) Frame(GameHour / FramesPerHour);
     }
 }

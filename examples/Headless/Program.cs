@@ -21,4 +21,6 @@ Console.WriteLine($"{game.Mundi.MundiName}: {game.Mundi.Player.AdelantadoName} i
 // The Padron Real's go-to-sea button: leave the home port on course -130.
 fleet.LeavePort();
 fleet.SetCourse(-130);
-game.RunHours(days * 24);
+game.RunDays(days);
+if (game.FleetOnShallow())
+    Console.WriteLine($"{game.Mundi.Chronos.GetStringDate()}: the fleet stopped before shallow water at cell {fleet.Coor}");
