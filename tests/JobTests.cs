@@ -170,13 +170,20 @@ public class JobTests
         var landing = Assert.IsType<EvLandingPlace>(ev);
         Assert.Equal("Терра Фирма", landing.Land!.LandName);
         Assert.Equal(2, landing.AvailableOptions.Count);
-        float hull = fleet.Quartermaster.Hull;
-        Assert.True(hull < fleet.Quartermaster.Durability);
+        float hull = fleet.Quartermaster.Hull, damage = fleet.Quartermaster.Durability - hull;
+        Assert.True(damage > 0);
 
-        landing.AvailableOptions[1].OptionExecute();
+        // The ten-day repair mends half the damage, then ends.
+        landing.AvailableOptions[0].OptionExecute();
         game.RunHours(24);
         Assert.Contains(fleet.ActiveModifiers, m => m.ModifierName == "FleetRepair");
         Assert.True(fleet.Quartermaster.Hull > hull);
+        game.RunHours(11 * 24);
+        Assert.DoesNotContain(fleet.ActiveModifiers, m => m.ModifierName == "FleetRepair");
+        float repaired = fleet.Quartermaster.Hull;
+        Assert.InRange(repaired, hull + damage * 0.499f, hull + damage * 0.55f);
+        game.RunHours(10 * 24);
+        Assert.Equal(repaired, fleet.Quartermaster.Hull);
     }
 
     [Fact]

@@ -124,6 +124,7 @@ namespace MechanicaMundi
         public void NewDay()
         {
             foreach (AModifier mod in Modifiers) mod.NewDay();
+            foreach (AModifier mod in TemporaryModifiers) mod.NewDay();
         }
 
         public void NewCell()
