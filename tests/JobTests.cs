@@ -189,7 +189,7 @@ public class JobTests
     [Fact]
     public void CasaOffersTargetsSignsAContractAndScoresTheVoyageOnReturn()
     {
-        var game = GameWorld.NewGame(out _);
+        var game = GameWorld.NewGame(out var folder);
         var player = game.Mundi.Player;
         var fleet = player.Fleet;
         var casa = player.Nation.Casa;
@@ -220,6 +220,10 @@ public class JobTests
         Assert.Equal(result.AddedReputation, player.Reputation);
         Assert.True(player.Reputation > 0);
         Assert.Superset(discovered, casa.CognitaCells.ToHashSet());
+
+        var loaded = GameWorld.Load(folder, Path.Combine(GameWorld.Autosaves(folder), "Caribe")).Mundi.Player;
+        Assert.Single(loaded.VoyageChronicles);
+        Assert.Equal(player.Reputation, loaded.Reputation);
     }
 
     [Fact]
@@ -255,10 +259,12 @@ public class JobTests
         bool sailed = false;
         bot.Fleet.OnNewCell += () => sailed |= bot.Fleet.Coor != home;
 
-        for (int day = 0; day < 60 && bot.VoyageChronicles.Count < 2; day++) game.RunHours(24);
+        for (int day = 0; day < 60 && bot.VoyageChronicles.Count < 1; day++) game.RunHours(24);
 
         Assert.True(sailed);
-        Assert.True(bot.VoyageChronicles.Count >= 2);
+        var voyage = Assert.Single(bot.VoyageChronicles);
+        Assert.Equal((1, 1499), (voyage.NumVoyage, voyage.StartDate.Year));
+        Assert.Equal(voyage.AddedReputation, bot.Reputation);
         Assert.Equal(ContratoTypes.Exploracion, bot.Contrato.ContratoType);
     }
 

@@ -77,8 +77,8 @@ public class BotAdel : AAdelantado
     {
         AddLog("VisitCasa");
 
-        // рассказ о предыдущем вояже
-        Nation.Casa.VerifyVoyageResult(this, Contrato.NewCognitaCells);
+        // рассказ о предыдущем вояже, если он ещё не в хрониках
+        if (Voyage.NumVoyage > VoyageChronicles.Count) Nation.Casa.VerifyVoyageResult(this, Contrato.NewCognitaCells);
 
         // загружаем когниту из страны
         Cartograph.AddCognitaCells([.. Nation.Casa.Cartograph.CognitaCells]);

@@ -81,8 +81,9 @@ public class Player : AAdelantado
 
     private void VisitCasa()
     {
-        // Voyage 0 means no voyage has started yet, so there is nothing to report.
-        if (Voyage.NumVoyage > 0) Nation.Casa.VerifyVoyageResult(this, Contrato.NewCognitaCells);
+        // Only a voyage not yet in the chronicles is reported: voyage 0 has not started, and a
+        // voyage entered again at a start or load has been scored already.
+        if (Voyage.NumVoyage > VoyageChronicles.Count) Nation.Casa.VerifyVoyageResult(this, Contrato.NewCognitaCells);
         OnPlayerInCasa?.Invoke();
     }
 
