@@ -41,6 +41,34 @@ public class RuleTests
     }
 
     [Fact]
+    public void ZoneTellsTheFleetAndChargesEachFleetByTheAreaItIsIn()
+    {
+        var game = GameWorld.NewGame(out _);
+        var calm = game.Mundi.ZoneRector.Zones.Single(z => z.ZoneType == ZoneTypes.Calm);
+        var cfg = Configs.GetZoneCfg(ZoneTypes.Calm);
+        var player = game.Mundi.Player.Fleet;
+        var bot = game.Mundi.Adelantados.OfType<BotAdel>().Single().Fleet;
+        var told = new List<string>();
+        player.OnZoneEnter += z => told.Add($"entered {z.ZoneName}");
+        player.OnZoneLeft += z => told.Add($"left {z.ZoneName}");
+        Dictionary<ModEffectTypes, float>? MoveTo(Fleet fleet, VecInt2 cell)
+        {
+            fleet.Coor = cell;
+            calm.ChekFleetInZone(fleet);
+            fleet.Quartermaster.NewHour();
+            return fleet.ActiveModifiers.SingleOrDefault(m => m.ModifierName == "Calm")?.Effects;
+        }
+
+        Assert.Equal(cfg.ModEffects2, MoveTo(bot, new VecInt2(11, 16)));
+        Assert.Equal(cfg.ModEffects3, MoveTo(player, new VecInt2(12, 16)));
+        Assert.Equal(cfg.ModEffects2, MoveTo(bot, new VecInt2(10, 17)));
+        Assert.Equal(cfg.ModEffects2, MoveTo(player, new VecInt2(10, 15)));
+        Assert.Equal(cfg.ModEffects1, MoveTo(player, new VecInt2(9, 16)));
+        Assert.Null(MoveTo(player, new VecInt2(5, 16)));
+        Assert.Equal(["entered Штиль", "left Штиль"], told);
+    }
+
+    [Fact]
     public void CasaScoresCellsNewToItAboveCellsItKnew()
     {
         var game = GameWorld.NewGame(out _);

@@ -23,6 +23,10 @@ namespace MechanicaMundi
         /// Эффекты и вероятности зоны.
         /// </summary>
         private readonly Dictionary<ModEffectTypes, float>[] _effects;
+        /// <summary>
+        /// Область зоны, в которой находится каждый флот.
+        /// </summary>
+        private readonly Dictionary<Fleet, int> _fleetAreas = [];
 
         /// <summary>
         /// Эффекты модификаторов по областям.
@@ -123,25 +127,46 @@ namespace MechanicaMundi
         }
 
         /// <summary>
+        /// Модификатор зоны для области areaNum.
+        /// </summary>
+        protected virtual AModifier CreateModifier(int areaNum) => new MdfZone(ZoneType.ToString(), ModifierEffects[areaNum]);
+
+        /// <summary>
         /// Флот зашёл в зону.
         /// </summary>
         public virtual void FleetEnteredZone(Fleet fleet, int areaNum)
         {
-
+            fleet.EnteredZone(this);
+            _fleetAreas[fleet] = areaNum;
+            // Добавление модификаторов зоны.
+            fleet.Quartermaster.AddZoneModifier(ZoneName, CreateModifier(areaNum));
         }
         /// <summary>
         /// Флот продожает пребывать в зоне.
         /// </summary>
         public virtual void FleetContinuesZone(Fleet fleet, int areaNum)
         {
+            // Same area: the modifier already applied stays, and nothing is re-added.
+            if (_fleetAreas[fleet] == areaNum) return;
 
+            // Модификаторы этой зоны работают только в пределах одной и той же области.
+            // Переходя из одной области в другую, модты меняются. Хотя для таковой удобней:
+            // и модификаторы заложены локально под каждую область - в которой флот,
+            // и управлять зоной удобно из одной точки.
+            fleet.Quartermaster.RemoveZoneModifier(ZoneName);
+            _fleetAreas[fleet] = areaNum;
+            fleet.Quartermaster.AddZoneModifier(ZoneName, CreateModifier(areaNum));
         }
         /// <summary>
         /// Флот вышел из зоны.
         /// </summary>
         public virtual void FleetLeftZone(Fleet fleet)
         {
-
+            // Every modifier is keyed by ZoneName, so zones that share a name would remove each
+            // other's modifier.
+            fleet.LeftZone(this);
+            _fleetAreas.Remove(fleet);
+            fleet.Quartermaster.RemoveZoneModifier(ZoneName);
         }
     }
 }

@@ -2,7 +2,8 @@
 namespace MechanicaMundi
 {
     /// <summary>
-    /// Adds no members; all state and behaviour come from AZone.
+    /// Adds no members; all state and behaviour come from AZone, whose modifier carries the zone's
+    /// configured effects.
     /// </summary>
     public class CalmZone : AZone
     {
