@@ -41,12 +41,15 @@ public class HexTerraTests
         Assert.Equal(Regions.Coastal, terra.Region(new VecInt2(2, 3)));
         Assert.Equal(Regions.Ocean, terra.Region(new VecInt2(1, 5)));
         Assert.Equal(Regions.Land, terra.Region(new VecInt2(5, 5)));
-        Assert.Equal(Terrains.Plain, terra.Terrain(new VecInt2(3, 3)));
+        Assert.Equal([Terrains.Plain, Terrains.Plain], new[] { new VecInt2(3, 3), new VecInt2(5, 5) }.Select(terra.Terrain));
         Assert.Equal([1, 2, 3], new[] { new VecInt2(3, 5), new VecInt2(4, 5), new VecInt2(5, 5) }.Select(terra.ShoreLevel));
         Assert.Equal(new Dictionary<int, LandTypes> { [1] = LandTypes.SmallContinent, [2] = LandTypes.Island }, terra.LandMassesTypes);
         Assert.Equal(25, terra.GetLandCells(1).Count());
         Assert.Equal(2, terra.LandNum(new VecInt2(10, 7)));
         Assert.Empty(terra.GetLandCells(3));
+
+        editor.UpdateRegion(new VecInt2(5, 5), Regions.Ocean);
+        Assert.Equal(Terrains.Sea, terra.Terrain(new VecInt2(5, 5)));
     }
 
     [Fact]

@@ -129,11 +129,13 @@ namespace HexTerra
             }
         }
         /// <summary>
-        /// Terrain is checked against the cell's current region before the region changes. A Border
-        /// cell keeps its region but can still have its terrain changed.
+        /// Terrain is checked against the cell's new region after the region changes. A Border
+        /// cell keeps its region, and its terrain follows it.
         /// </summary>
         public void UpdateRegion(Utils.VecInt2 coor, Regions region)
         {
+            if (Terra.Region(coor) != Regions.Border) Terra.SetRegion(coor, region);
+
             if (Terra.IsLandRegion(coor) && !Terra.IsLandTerrain(coor))
             {
                 UpdateTerrain(coor, Terrains.Plain);
@@ -143,8 +145,6 @@ namespace HexTerra
             {
                 UpdateTerrain(coor, Terrains.Sea);
             }
-
-            if (Terra.Region(coor) != Regions.Border) Terra.SetRegion(coor, region);
         }
 
         public void UpdateTerrain(Utils.VecInt2 coor, Terrains terrain)
