@@ -106,12 +106,14 @@ public class WorldBakingTests
     }
 
     [Fact]
-    public void GoodsGenPlacesOneSourceOnEachContinentAndPearlsAndSpicesOnIslands()
+    public void GoodsGenPlacesOneSourceOnEachContinentAndPearlsAndSpicesOnIslandsAndGivesThemToSettlementsInRange()
     {
-        var (terra, lands) = ShippedMap(LandTypes.Continental1, LandTypes.Legends, LandTypes.Island1, LandTypes.Island2, LandTypes.LandWhite);
-        var data = new MundiData { LandsData = lands };
+        var (terra, lands) = ShippedMap(LandTypes.LandNative, LandTypes.Legends, LandTypes.Island1, LandTypes.Island2, LandTypes.LandWhite);
+        var village = new SettlementData { Coor = new VecInt2(19, 16) };
+        var far = new SettlementData { Coor = new VecInt2(30, 1) };
+        var data = new MundiData { LandsData = lands, SettlementsData = [village, far] };
 
-        new GoodsGen(data, terra).CalcGoods([]);
+        new GoodsGen(data, terra).CalcGoods(Enum.GetValues<GoodsTypes>().ToDictionary(g => g, _ => 1));
 
         var continental = new[] { lands[0], lands[1] }.Select(l => Assert.Single(l.GoodsSourcesData).GoodsType).ToList();
         Assert.Equal(2, continental.Distinct().Count());
@@ -119,12 +121,14 @@ public class WorldBakingTests
         Assert.Equal(GoodsTypes.Perl, Assert.Single(lands[3].GoodsSourcesData).GoodsType);
         Assert.All(new[] { lands[2], lands[4] }, l => Assert.Equal(GoodsTypes.Spices, Assert.Single(l.GoodsSourcesData).GoodsType));
         Assert.All(lands, l => Assert.All(l.GoodsSourcesData, s => Assert.Equal(l.LandNum, terra.LandNum(s.Coor))));
+        Assert.Equal((GoodsTypes.Perl, lands[3].GoodsSourcesData[0].Coor), (village.SettlGoodsData.GoodsType, village.SettlGoodsData.SourceCoor));
+        Assert.Equal((GoodsTypes.Provision, VecInt2.None), (far.SettlGoodsData.GoodsType, far.SettlGoodsData.SourceCoor));
     }
 
     [Fact]
     public void MundiEditorPlacesARealmNativesLandingPlacesAndGoodsWithPorts()
     {
-        var (terra, lands) = ShippedMap(LandTypes.Continental1, LandTypes.Legends, LandTypes.Island1, LandTypes.Island2, LandTypes.LandWhite);
+        var (terra, lands) = ShippedMap(LandTypes.LandNative, LandTypes.Legends, LandTypes.Island1, LandTypes.Island2, LandTypes.LandWhite);
         lands[0].NativeSeeds = [new VecInt2(8, 21), new VecInt2(20, 21)];
         var data = new MundiData { LandsData = lands };
         var editor = new MundiEditor(data, terra, new float[terra.MapSize.X, terra.MapSize.Y]);

@@ -63,7 +63,7 @@ namespace MechanicaMundi
             List<LandData> largeIslands = LandsOfType(LandTypes.LargeIsland);            
             CalcContinentalGoods(continents, radiuses);
             CalcIslandsGoods(islands, largeIslands);
-            RecalsSettlGoods();
+            RecalsSettlGoods(radiuses);
         }
 
         /// <summary>
@@ -150,6 +150,20 @@ namespace MechanicaMundi
                 AddGoodsSource(ld, GoodsTypes.Spices);
         }
 
-        public void RecalsSettlGoods() { }
+        /// <summary>
+        /// Every settlement within the radius of a source's goods type gets that source's goods.
+        /// </summary>
+        public void RecalsSettlGoods(Dictionary<GoodsTypes, int> radiuses)
+        {
+            foreach (var source in _mundiData.LandsData.SelectMany(ld => ld.GoodsSourcesData))
+            {
+                var cellsInRange = Terra.CellsInRange(source.Coor, radiuses[source.GoodsType]);
+                foreach (var settlData in _mundiData.SettlementsData.Where(s => cellsInRange.Contains(s.Coor)))
+                {
+                    settlData.SettlGoodsData.SourceCoor = source.Coor;
+                    settlData.SettlGoodsData.GoodsType = source.GoodsType;
+                }
+            }
+        }
     }
 }

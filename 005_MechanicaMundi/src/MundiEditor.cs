@@ -104,7 +104,7 @@ public class MundiEditor{
         // shuffled queue.
         CreateIslandsNatives(lockedArea, settlSeeds, _nativeNames);
         foreach(var landData in LandsData){
-            HashSet<LandTypes> hashSet = [LandTypes.Continental2, LandTypes.Continental1];
+            HashSet<LandTypes> hashSet = [LandTypes.LandWhite, LandTypes.LandNative];
             if(hashSet.Contains(landData.LandType)){
                 CreateContinentalNatives(lockedArea, landData, settlSeeds, _nativeNames);
             }
