@@ -77,8 +77,8 @@ namespace Stubs
         {
             unchecked
             {
-                int h = seed ^ (x * 501125321) ^ (y * 1136930381);
-                h *= 0x27d4eb2d;
+                int h = seed ^ (x * 1271371979) ^ (y * 1728082617);
+                h *= 0x6bcbc1e1;
                 return h ^ (h >> 15);
             }
         }
@@ -95,7 +95,8 @@ namespace Stubs
             float t = (i + j) * G2;
             float x0 = x - (i - t), y0 = y - (j - t);
             int i1 = x0 > y0 ? 1 : 0, j1 = 1 - i1;
-            return 70 * (Corner(seed, i, j, x0, y0)
+            // Scaled so that the sum of the three corners, with unit gradients, reaches about ±1.
+            return 99 * (Corner(seed, i, j, x0, y0)
                 + Corner(seed, i + i1, j + j1, x0 - i1 + G2, y0 - j1 + G2)
                 + Corner(seed, i + 1, j + 1, x0 - 1 + 2 * G2, y0 - 1 + 2 * G2));
         }

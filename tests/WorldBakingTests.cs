@@ -25,6 +25,13 @@ public class WorldBakingTests
         Assert.True(winds.Where((_, i) => i % 2 == 0).Distinct().Count() > 30);
         Assert.All(winds.Where((_, i) => i % 2 == 0), c => Assert.InRange(c, -180, 180));
         Assert.Null(new WindsGen(new VecInt2(400, 300)).GetWind(400, 0));
+
+        var gen = new WindsGen(new VecInt2(1024, 736));
+        gen.UpdateCourseNoise(7, 0.01f);
+        gen.UpdatePowerNoise(8, 0.01f);
+        var map = Enumerable.Range(0, 128 * 92).Select(i => gen.GetWind(i % 128 * 8, i / 128 * 8)!).ToList();
+        Assert.Equal(Enum.GetValues<WindTypes>(), map.Select(w => w.WindType).Distinct().Order());
+        Assert.InRange(map.Max(w => Math.Abs(w.Course)), 150, 180);
     }
 
     private static float[] Domains(int seed)
