@@ -15,7 +15,7 @@ namespace HexTerra
     /// </summary>
     public enum Terrains
     {
-        Sea, Plain, Hill, Hills, Hill_Peaks, Castle, Forests, Minor,
+        Sea, Plain, Hills, Hill_Peaks, Forests, Minor,
         Cordillera, Grassland, Сanebrake, Desert, Moorland, Tundra
     }
 

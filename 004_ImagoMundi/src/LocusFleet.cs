@@ -331,7 +331,7 @@ namespace ImagoMundi
 				if (movingFromShallow)
 				{ 
 					course_line.Show();
-					// Point 1 must already exist. The FreeSailing branch of SgnlSailingModeChanged
+					// Point 1 must already exist. The Course branch of SgnlSailingModeChanged
 					// leaves exactly two points: one from ClearCourseLine and one from AddPoint.
 					course_line.SetPointPosition(1, mousePos);
 					if (CheckCourseFromShallow(mousePos) && MouseInp.LeftClick(@event))

@@ -71,7 +71,7 @@ internal partial class TerrainLayer : Node2D
 			else
 			{
 				var terrain = Terra.Terrain(cell);
-				if (terrain is Terrains.Hill or Terrains.Hills or Terrains.Castle)
+				if (terrain is Terrains.Hills or Terrains.Hill_Peaks)
 					AddTerrainSprites(cell);
 			}
 		}
@@ -89,13 +89,13 @@ internal partial class TerrainLayer : Node2D
 		foreach (VecInt2 coor in mu)
 			DeleteMultiMesh(coor);
 
-		// Fog sprites mark unknown landmarks: castles within two cells and hills on neighbouring
+		// Fog sprites mark unknown landmarks: peaks within two cells and hills on neighbouring
 		// cells that the cartograph does not yet know.
 		var legitFogCells = new HashSet<VecInt2>();
         var fogCells = Terra.CellsInRange(_focalUnit.Coor, 2);
         foreach (VecInt2 cell in fogCells)
         {
-			if (Terra.Terrain(cell) == Terrains.Castle & !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
+			if (Terra.Terrain(cell) == Terrains.Hill_Peaks & !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
 			{
 				AddFogSprite(cell);
 				legitFogCells.Add(cell);
@@ -103,7 +103,7 @@ internal partial class TerrainLayer : Node2D
 		}
 		foreach (VecInt2 cell in _focalUnit.Neibs)
 		{
-			if (Terra.Terrain(cell) == Terrains.Hill & !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
+			if (Terra.Terrain(cell) == Terrains.Hills & !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
 			{
 				AddFogSprite(cell);
 				legitFogCells.Add(cell);
