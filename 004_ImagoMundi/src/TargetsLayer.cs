@@ -77,9 +77,17 @@ public partial class TargetsLayer : Node2D
     public void ContratoSigned()
     {
         // Only valid after a marker was clicked in select mode; the dictionary indexer throws if
-        // _selectedSprite is null or its marker was already cleared.
+        // _selectedSprite is null or its marker was already cleared. UiPadronReal.OnContratoSigned
+        // then ends the pick.
         Player.ContratoTargetSelected(CasaTargetSprites[_selectedSprite]);
+    }
 
+    /// <summary>
+    /// A signed contract, the demo one included, ends the pick: no target answers a click any more.
+    /// </summary>
+    public void EndTargetSelect()
+    {
+        _selectMode = false;
         // Clearing first frees the old destination marker, so the redraw below adds exactly one
         // green marker.
         ClearTargetsMarks();

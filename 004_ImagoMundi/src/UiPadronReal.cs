@@ -89,14 +89,11 @@ public partial class UiPadronReal : CanvasLayer
         PadronIntroductionPnl.Activate(false);
         this.StartTargetSelect();
 
-        // The demo contract must exist before OnContratoSigned leaves modal mode, and the
-        // go-to-sea button is shown last because DeactivateAll hides it.
+        // The demo contract must exist before OnContratoSigned ends the pick and leaves modal
+        // mode.
         Player.Contrato.DemoContrato();
 
         OnContratoSigned();
-
-        ButtonGoToLocus.Show();
-
     }
 
     public void OnVoyageResultsClosed()
@@ -105,15 +102,22 @@ public partial class UiPadronReal : CanvasLayer
         this.StartTargetSelect();
     }
 
+    /// <summary>
+    /// Opens the office with the go-to-sea button, shown after DeactivateAll, which hides it.
+    /// </summary>
     public void OnContratoSigned()
     {
+        PadronReal.TargetsLayer.EndTargetSelect();
         this.DeactivateAll();
+        this.ShowOffice();
+        ButtonGoToLocus.Show();
         PadronReal.UiImagoMundi.ExitModalMode();
     }
 
     public void CompleteCurrentContrato()
     {
         this.DeactivateAll();
+        this.ShowOffice();
         this.VoyagePnl.Activate(true);
     }
     #endregion
@@ -161,10 +165,12 @@ public partial class UiPadronReal : CanvasLayer
         this.DeactivateAll();
         PadronReal.UiImagoMundi.EnterModalMode();
 
+        // Closing the result leads to the voyage results in the office, whose new-contract button
+        // starts the next pick.
         DemoCompletePanel.ActionOnExit = () =>
         {
-            this.DeactivateAll();
             PadronReal.UiImagoMundi.ExitModalMode();
+            this.CompleteCurrentContrato();
         };
 
         string key;
@@ -227,6 +233,15 @@ public partial class UiPadronReal : CanvasLayer
         ButtonGoToLocus.Hide();
 
         DemoCompletePanel.Activate(false);
+    }
+
+    /// <summary>
+    /// The office: its pie of panels and its top panel.
+    /// </summary>
+    void ShowOffice()
+    {
+        PrPie.Show();
+        TopPnl.Activate(true);
     }
 
     void StartTargetSelect()
