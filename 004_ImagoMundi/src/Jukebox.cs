@@ -37,9 +37,11 @@ public partial class Jukebox : Node
     /// </summary>
     public void PlayCategory(string category, bool fade = false)
     {
-        if (PlayingCategory == category && _player.Playing)
+        // A paused stream does not count as playing.
+        if (PlayingCategory == category && (_player.Playing || _player.StreamPaused))
         {
-            if (_player.StreamPaused) { _player.StreamPaused = false; FadeTo(0, fade); }
+            _player.StreamPaused = false;
+            FadeTo(0, fade);
             return;
         }
         PlayingCategory = category;
@@ -61,6 +63,8 @@ public partial class Jukebox : Node
 
     private void PlayNextTrack()
     {
+        // The previous track ends here, also when the category has no tracks.
+        _player.Stop();
         string folder = $"{MusicFolder}/{PlayingCategory}";
         if (PlayingCategory == "" || !DirAccess.DirExistsAbsolute(folder)) return;
         var tracks = ResourceLoader.ListDirectory(folder);

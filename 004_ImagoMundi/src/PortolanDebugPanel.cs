@@ -50,6 +50,7 @@ public partial class PortolanDebugPanel : MarginContainer
 		await this.ToSignal(GetTree(), SceneTree.SignalName.ProcessFrame);
 		RenderingServer.ForceDraw();
 		await this.ToSignal(GetTree(), SceneTree.SignalName.ProcessFrame);
+		System.IO.Directory.CreateDirectory(OmResources.GPaths.Screenshots);
 		GetViewport().GetTexture().GetImage().SavePng(
 			System.IO.Path.Combine(
 				OmResources.GPaths.Screenshots,
