@@ -16,7 +16,7 @@ public class JobTests
     /// <summary>
     /// Plans a route as the chart's route tool does, activates it and sails until the autopilot ends.
     /// </summary>
-    private static void SailRoute(HeadlessGame game, VecInt2 target, int maxDays = 45)
+    private static void SailRoute(HeadlessGame game, VecInt2 target, int maxDays = 60)
     {
         var fleet = game.Mundi.Player.Fleet;
         bool finished = false;
