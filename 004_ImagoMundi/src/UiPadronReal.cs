@@ -87,7 +87,6 @@ public partial class UiPadronReal : CanvasLayer
     public void OnPadronIntroductionClosed()
     {
         PadronIntroductionPnl.Activate(false);
-        this.StartTargetSelect();
 
         // The demo contract must exist before OnContratoSigned ends the pick and leaves modal
         // mode.
