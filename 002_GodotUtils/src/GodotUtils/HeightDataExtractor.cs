@@ -29,15 +29,15 @@ namespace GodotUtils
 
             byte[] data = image.GetData();
             Image.Format format = image.GetFormat();
-            // Formats not listed fall back to 4 channels, so compressed or 16-bit formats would be
-            // read with the wrong stride.
+            // Formats not listed fall back to 4 channels, so compressed formats would be read with
+            // the wrong stride.
             int channelCount = GetChannelCount(format);
 
-            // Для форматов с плавающей точкой (F32)
+            // Для форматов с плавающей точкой (F32, F16)
             if (IsFloatFormat(format))
             {
-                // Float formats go through GetPixel because their bytes are 4-byte floats, not one
-                // byte per channel.
+                // Float formats go through GetPixel because their bytes are 4- or 2-byte floats,
+                // not one byte per channel.
                 return ExtractHeightDataFromFloatData(image, width, height, channel);
             }
 
@@ -81,7 +81,11 @@ namespace GodotUtils
             return format == Image.Format.Rf ||
                    format == Image.Format.Rgf ||
                    format == Image.Format.Rgbf ||
-                   format == Image.Format.Rgbaf;
+                   format == Image.Format.Rgbaf ||
+                   format == Image.Format.Rh ||
+                   format == Image.Format.Rgh ||
+                   format == Image.Format.Rgbh ||
+                   format == Image.Format.Rgbah;
         }
 
         private static float GetChannelValue(byte[] data, int pixelIndex, int channelCount, Channel channel, float inv255)
@@ -149,6 +153,19 @@ namespace GodotUtils
             int width = heightMapImage.GetWidth();
             int height = heightMapImage.GetHeight();
             bool[,] mask = new bool[width, height];
+
+            if (IsFloatFormat(heightMapImage.GetFormat()))
+            {
+                float[,] heights = ExtractHeightDataFromFloatData(heightMapImage, width, height, channel);
+                for (int y = 0; y < height; y++)
+                {
+                    for (int x = 0; x < width; x++)
+                    {
+                        mask[x, y] = heights[x, y] > threshold;
+                    }
+                }
+                return mask;
+            }
 
             byte[] data = heightMapImage.GetData();
             Image.Format format = heightMapImage.GetFormat();

@@ -29,17 +29,16 @@ namespace GodotUtils
         }
         public static bool ShiftPressed(InputEvent _event)
         {
-            // Throws NullReferenceException for events without modifiers, such as joypad or touch
-            // events.
-            return (_event as InputEventWithModifiers).ShiftPressed;
+            // Events without modifiers, such as joypad or touch events, report false.
+            return _event is InputEventWithModifiers modEvent && modEvent.ShiftPressed;
         }
         public static bool ControlPressed(InputEvent _event)
         {
-            return (_event as InputEventWithModifiers).CtrlPressed;
+            return _event is InputEventWithModifiers modEvent && modEvent.CtrlPressed;
         }
         public static bool AltPressed(InputEvent _event)
         {
-            return (_event as InputEventWithModifiers).AltPressed;
+            return _event is InputEventWithModifiers modEvent && modEvent.AltPressed;
         }
         /// <summary>
         /// Reports only the press of a wheel step; returns "" for anything else.
