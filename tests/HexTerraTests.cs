@@ -24,6 +24,12 @@ public class HexTerraTests
         Assert.Equal(new VecInt2(5, 5), terra.CoorFromPoint(terra.CellCenter(new VecInt2(5, 5))));
         Assert.Equal(VecInt2.None, terra.CoorFromPoint(new System.Numerics.Vector2(-50, 10)));
         Assert.Equal(20 * terra.GetMilesInPixel(terra.CellCenter(c)).X, terra.MilesToNeibour(c, new VecInt2(5, 4)), 3);
+
+        var map = new HexMap(new MapData { MapSize = new VecInt2(240, 180), NofCells = new VecInt2(12, 10), Equator = 90 });
+        map.NofCells = new VecInt2(24, 19);
+        Assert.Equal(new System.Numerics.Vector2(10, 10), map.CellSize);
+        Assert.Equal(new System.Numerics.Vector2(205, 150), map.CellCenter(20, 15));
+        Assert.Equal(new VecInt2(20, 15), map.CoorFromPoint(new System.Numerics.Vector2(205, 150)));
     }
 
     [Fact]

@@ -51,7 +51,13 @@ namespace HexTerra
         public VecInt2 NofCells
         {
             get => MapData.NofCells;
-            set => MapData.NofCells = value;
+            set
+            {
+                MapData.NofCells = value;
+                Centers = new Vector2[value.X, value.Y];
+                RecalcCells();
+                inverseCellSize = new Vector2(1.0f / CellSize.X, 1.0f / CellSize.Y);
+            }
         }
 
         public VecInt2 DegreeExtent => MapData.DegreeExtent;
@@ -129,7 +135,7 @@ namespace HexTerra
                 var neib_coor = GetNeighbour(central, dir);
                 var central_center = CellCenter(central);
                 var neib_center = CellCenter(neib_coor);
-                NeibVector.Add(dir, neib_center - central_center);
+                NeibVector[dir] = neib_center - central_center;
             }
         }
 
