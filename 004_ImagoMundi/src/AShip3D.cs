@@ -85,7 +85,8 @@ public abstract partial class AShip3D : Node3D
 		SailTex = ResShips3D.SailTexture;
 		foreach (var sm in allSailMats)
 		{
-			sm.SetShaderParameter("texture_albedo", ResShips3D.ReefSailTexture);
+			if (!lateenMats.Contains(sm))
+				sm.SetShaderParameter("texture_albedo", ResShips3D.ReefSailTexture);
 		}
 	}
 	public void SetNationFlags(string nation)

@@ -183,13 +183,17 @@ namespace ImagoMundi
 		}
 
 		/// <summary>
-		/// The horizon set is accepted but every cell here is drawn with the cognita mask.
+		/// Horizon cells are drawn with the horizon mask first, then the cognita cells over them.
 		/// </summary>
 		private async Task<Image> GetCognitaImage(HashSet<VecInt2> cogCells, HashSet<VecInt2> horizonCells = null)
 		{
 
 			Show();
 			VP_cognita.RenderTargetUpdateMode = SubViewport.UpdateMode.Always;
+			foreach (VecInt2 coor in horizonCells ?? [])
+			{
+				AddMaskSprite(coor, sprtMaskBaseScale * 2.4f, true);
+			}
 			foreach (VecInt2 coor in cogCells)
 			{
 				AddMaskSprite(coor, sprtMaskBaseScale * 2.4f, false);

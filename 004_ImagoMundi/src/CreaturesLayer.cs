@@ -45,14 +45,16 @@ namespace ImagoMundi
 				{
 					AddZoneIcon(zone);
 				}
+				// A zone type without a texture gets no icon.
+				if(!ZoneIcons.ContainsKey(zone)) continue;
 
 				// calculate scale
-				(VecInt2 minCell, VecInt2 maxCell) = MathUtils.GetCellsArea(cells);
+				(VecInt2 averageCell, VecInt2 dimensions) = MathUtils.GetCellsArea(cells);
 
 				// sprite
-				ZoneIcons[zone].Position = Terra.CellCenter(minCell).ToGDVec2();
-				// Scale follows the smaller coordinate of the maximum cell.
-				ZoneIcons[zone].Scale = GFabrica.GetRelativeScaleX(ZoneIcons[zone].Texture, Math.Min(maxCell.X, maxCell.Y));				
+				ZoneIcons[zone].Position = Terra.CellCenter(averageCell).ToGDVec2();
+				// Scale follows the smaller side of the zone's extent in cells.
+				ZoneIcons[zone].Scale = GFabrica.GetRelativeScaleX(ZoneIcons[zone].Texture, Math.Min(dimensions.X, dimensions.Y));				
 			}
 		}
 

@@ -51,7 +51,6 @@ namespace ImagoMundi
 			{
 				RtDescription.Show();
 				RtDescription.AppendText(evView.Description);
-				RtDescription.Hide();
 			}
 			foreach (AEventOption option in evView.AvailableOptions)
 			{
@@ -101,6 +100,7 @@ namespace ImagoMundi
 			// open and game time paused.
 			optionBtn.Pressed += () => { option.OptionExecute(); EventNode.Hide(); };
 			ActionTable.AddChild(optionBtn);
+			ActionTable.Show();
 		}
 	}
 }

@@ -40,7 +40,6 @@ internal partial class LocusSettl : Sprite2D
         SettlementData data = _settlement.GetData();
 
         Position = VecUtils.ToGDVec2(data.LocusPosition);
-        Scale = GFabrica.GetRelativeScaleX(Texture, data.LocusScale);
 
         if(data.NationType == NationTypes.ExplorerNation)
         {
@@ -68,6 +67,7 @@ internal partial class LocusSettl : Sprite2D
             }
 
         }
+        Scale = GFabrica.GetRelativeScaleX(Texture, data.LocusScale);
 
         // Without a port cell the button is freed and Init stops here, so no Toggled handler is
         // attached.
@@ -84,7 +84,7 @@ internal partial class LocusSettl : Sprite2D
         portPos += .25f * (mundi.Terra.CellCenter(_settlement.Coor) - portPos);
         // The button is a child of this sprite, so the map position is taken relative to Position
         // and divided by Scale.X to undo the parent scale.
-        PortButton.GlobalPosition = ((portPos.ToGDVec2() - Position) / Scale.X);
+        PortButton.Position = ((portPos.ToGDVec2() - Position) / Scale.X);
         Godot.Vector2 buttonScale = GFabrica.GetRelativeScaleX(PortButton.TextureNormal, .12f);
         // Dividing by the parent scale keeps the button at 0.12 of its texture size whatever scale
         // the settlement sprite has.
@@ -155,9 +155,9 @@ internal partial class LocusSettl : Sprite2D
     }
     public void SgnlSailingModeChanged(object sender, Fleet.SailingModeChangedEventArgs e)
     {
-        // In port counts as ported wherever the fleet is; otherwise the button state follows
-        // whether the fleet lies on the port cell.
-        if (FocalFleet.SailingMode == SailingModes.InPort)
+        // In port on this settlement's port cell counts as ported; otherwise the button state
+        // follows whether the fleet lies on the port cell.
+        if (FocalFleet.SailingMode == SailingModes.InPort && FocalFleet.Coor == _settlement.PortCoor)
         {
             ChangeFleetPortState(FleetPortState.Ported);
         }

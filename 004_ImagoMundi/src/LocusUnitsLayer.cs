@@ -37,7 +37,7 @@ public partial class LocusUnitsLayer : Node2D
 		// Only fleets get a marker, and a fleet already tracked is not created again.
 		if (unit is Fleet fleet && !LocusFleets.ContainsKey(fleet))
 		{
-			// The created marker is not added as a child here. It is only stored in the
+			// CreateLocusFleet adds the marker to this layer; here it is only stored in the
 			// dictionary.
 			LocusFleet locusFleet = GFabrica.CreateLocusFleet(fleet);
 			LocusFleets.Add(fleet, locusFleet);

@@ -94,9 +94,10 @@ namespace ImagoMundi
             _fleet.OnRouteChanged += SgnlRouteChanged;
             _fleet.OnSailingModeChanged += SgnlSailingModeChanged;
             // These calls sync the buttons and icon to the new fleet, because no event is raised
-            // on selection.
+            // on selection. The harbour icon is shown only for a fleet in port.
             SgnlRouteChanged();
-            UpdateCentralTexture();
+            SgnlNewCell();
+            SgnlSailingModeChanged(fleet, new(fleet.SailingMode, fleet.SailingMode));
         }
         private void ChangeState(State state)
         {

@@ -74,19 +74,19 @@ static class ResShips3D {
 
 
 	/// <summary>
-	/// Throws KeyNotFoundException for a ship type that has no entry in ShipIcons.
+	/// The icons are loaded by ResUnits from each ship type's folder.
 	/// </summary>
 	public static Texture2D GetIcon(ShipTypes shipType) {
-		return ShipIcons[shipType];
+		return ResUnits.GetShipIcon(shipType);
 	}
 
 	static Dictionary<ShipTypes, Texture2D> PortolanSprites {get; set;} = [];
 
 	/// <summary>
-	/// Throws KeyNotFoundException for a ship type that has no entry in PortolanSprites.
+	/// The sprites are loaded by ResUnits from each ship type's folder.
 	/// </summary>
 	public static Texture2D GetPortolanSprite(ShipTypes shipType) {
-		return PortolanSprites[shipType];
+		return ResUnits.GetPortolanShip(shipType);
 	}
 
 }

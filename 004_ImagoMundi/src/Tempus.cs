@@ -217,14 +217,14 @@ public partial class Tempus : Node
                 Temp = currentTemp * (float)delta;
             }
 
-            // A frame longer than one game hour can push this past 2, yet only one hour is
-            // advanced per frame.
+            // A frame longer than one game hour can push this past 2; each whole hour is then
+            // advanced in turn below.
             HourFract += Temp / GameHour;
 
             // Day fraction drives the sun angle below, 0..1 mapped to 0..360 degrees.
             DayFract = (Hour + HourFract) / 24;
 
-            if (HourFract >= 1)
+            while (HourFract >= 1)
             {
                 var Floor = HourFract;
                 // The remainder is kept rather than reset to zero so no fractional time is lost.

@@ -298,7 +298,7 @@ public partial class UiImagoMundi : CanvasLayer
 
         // Storing false as the saved state keeps these panels hidden when ExitModalMode restores
         // them. With no dialog open, these entries make the dictionary non-empty, so
-        // EnterModalMode returns early until ExitModalMode clears it.
+        // EnterModalMode returns early until ExitModalMode or leaving the Casa clears them.
         nodesVisibility[ModifiersPnl] = false;
         nodesVisibility[TopPnl] = false;
         nodesVisibility[MapsPnl] = false;
@@ -316,6 +316,10 @@ public partial class UiImagoMundi : CanvasLayer
 
     private void Player_CasaLeaved(object sender, Player.PlayerLeaveCasaEventArgs e)
     {
+        // The hidden states saved on entering the Casa are dropped, so the next modal dialog
+        // saves and restores these panels afresh.
+        foreach (Control c in new Control[] { ModifiersPnl, TopPnl, MapsPnl, ArmillarySphere, UiCompass, TasksPanel })
+            nodesVisibility.Remove(c);
         ModifiersPnl.Show();
         TopPnl.Show();
         MapsPnl.Show();

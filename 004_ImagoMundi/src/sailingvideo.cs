@@ -84,11 +84,10 @@ namespace ImagoMundi
                 return;
             }
 
-            // The transition starts at once, but the texture keeps showing the main player until
-            // the current loop finishes.
+            // The transition is loaded now and started when the current loop finishes; until then
+            // the texture keeps showing the main player.
             PendingTransition = new(TransitionVideo, ContinuousVideo);
             TransitionPlayer.Stream = PendingTransition.TransitionVideo;
-            TransitionPlayer.Play();
         }
 
         private void MainPlayer_Finished()
@@ -100,9 +99,8 @@ namespace ImagoMundi
                 return;
             }
 
-            // The transition clip was already playing from the state change; this call and the
-            // texture swap show it once the current loop ends, and the main player is loaded with
-            // the new loop meanwhile.
+            // The transition clip loaded at the state change starts now and is shown, and the
+            // main player is loaded with the new loop meanwhile.
             TransitionPlayer.Play();
             Texture = TransitionPlayer.GetVideoTexture();
             MainPlayer.Stream = PendingTransition.ContinuousVideo;

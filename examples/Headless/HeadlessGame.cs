@@ -44,7 +44,7 @@ public class HeadlessGame
     public void Frame(float temp)
     {
         _hourFract += temp / GameHour;
-        if (_hourFract >= 1)
+        while (_hourFract >= 1)
         {
             _hourFract -= 1;
             NewHour();
