@@ -51,6 +51,7 @@ public class JobTests
 
         var village = Assert.IsType<EvNativePort>(ev);
         Assert.Equal("Маргарита", village.Port.SettlName);
+        Assert.Contains("Неизвестное селение  Маргарита", player.Voyage.Cronista.GetLog());
         Assert.True(player.DEMO_MargaritaFound);
         Assert.False(player.DEMO_MissionComplete);
 

@@ -22,6 +22,18 @@ public class RuleTests
         Assert.Contains(fleet.ActiveModifiers, m => m.ModifierName == "Leventik");
         Assert.True(fleet.Quartermaster.Enthusiasm < 100);
         Assert.True(fleet.Speed < fleet.MeanPolarSpeed);
+
+        var rosa = game.Mundi.RosaVentorum;
+        var cell = new VecInt2(20, 11);
+        float steady = rosa.GetSteadyWind(cell).Course;
+        float drifted = rosa.GetCellWind(cell, true).Course;
+        Assert.Equal(drifted, rosa.GetCellWind(cell, true).Course);
+        Assert.Equal(steady, rosa.GetSteadyWind(cell).Course);
+
+        var data = new WindMatrixData { WindDatas = new WindData[2, 2] };
+        data.WindDatas[0, 0] = data.WindDatas[0, 1] = new WindData { Course = 350, WindType = WindTypes.Breeze };
+        data.WindDatas[1, 0] = data.WindDatas[1, 1] = new WindData { Course = 20, WindType = WindTypes.Breeze };
+        Assert.Equal(5, new WindMatrix(data, new VecInt2(100, 100)).GetSteadyWind(new System.Numerics.Vector2(50, 50)).Course, 3);
     }
 
     [Fact]
@@ -86,6 +98,11 @@ public class RuleTests
         Assert.Equal([newCoastal], result.DiscoveredCoastals);
         Assert.Equal(DiscoveryPoints.GetPointsForDiscovery(DiscovaryTypes.Coastal) + DiscoveryPoints.GetPointsForSecondaryDiscovery(DiscovaryTypes.Oceanic), player.Reputation);
         Assert.True(casa.Cartograph.IsCognita(newCoastal));
+
+        int estimated = player.Contrato.EstimatedScorePoints;
+        player.Contrato.CheckNewCoastal(new VecInt2(19, 11));
+        player.Contrato.CheckNewCoastal(new VecInt2(19, 11));
+        Assert.Equal(estimated + DiscoveryPoints.GetPointsForDiscovery(DiscovaryTypes.Coastal), player.Contrato.EstimatedScorePoints);
     }
 
     [Fact]

@@ -110,6 +110,13 @@ public class WorldBakingTests
         Assert.Equal(legends, lands[1].LegendsSeeds);
         Assert.NotEmpty(legends);
         Assert.All(legends, c => Assert.Equal(4, terra.ShoreLevel(c)));
+
+        var isles = HexTerraTests.OceanTerra();
+        var editor = new TerraEditor(isles);
+        foreach (var c in new VecInt2[] { new(3, 4), new(5, 4), new(6, 4) }) editor.UpdateRegion(c, Regions.Land);
+        editor.RecalcRegions();
+        var nearIsles = new List<LandData> { new() { LandNum = 1, LandType = LandTypes.LandNative }, new() { LandNum = 2, LandType = LandTypes.Island1 } };
+        Assert.Equal([new VecInt2(3, 4)], LandSeedsGen.CalcSettlSeeds(isles, nearIsles, 3, []));
     }
 
     [Fact]
@@ -151,8 +158,8 @@ public class WorldBakingTests
         Assert.Equal(2, realm.Count);
         Assert.Contains(realm.Single(s => s.Coor == new VecInt2(15, 11)).PortCoor, terra.GetNeighbours(new VecInt2(15, 11)));
         Assert.Equal(VecInt2.None, realm.Single(s => s.Coor == new VecInt2(15, 9)).PortCoor);
-        // one tribe on each island and one for each native seed of the continent
-        Assert.Equal(4, data.NativesData.Count);
+        // one tribe on the island outside the realm and one for each native seed of the continent
+        Assert.Equal(3, data.NativesData.Count);
         var villages = data.SettlementsData.Where(s => s.SettlType == SettlTypes.Village && s.NationType == NationTypes.Native).ToList();
         Assert.Equal(3, villages.Count);
         Assert.All(villages.Where(v => terra.Region(v.Coor) == Regions.Shore), v => Assert.Equal(Regions.Coastal, terra.Region(v.PortCoor)));

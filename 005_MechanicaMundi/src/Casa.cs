@@ -176,16 +176,12 @@ public class Casa
         List<TargetFilterData> allTargets = new ();
         foreach (var target in coastalTargets)
         {
-            var ex = occupedTargets.Find(t => target == t);
-            // Find returns default(VecInt2) when there is no match, so a cell is treated as free
-            // when Find yields the default value.
-            if (ex == default(VecInt2))
+            if (!occupedTargets.Contains(target))
                 allTargets.Add(new TargetFilterData() { Cell = target, Type = TargetCellTypes.Coastal });
         }
         foreach (var target in oceanTargets)
         {
-            var ex = occupedTargets.Find(t => target == t);
-            if (ex == default(VecInt2))
+            if (!occupedTargets.Contains(target))
                 allTargets.Add(new TargetFilterData() { Cell = target, Type = TargetCellTypes.Ocean });
         }
         

@@ -44,12 +44,12 @@ public class Contrato
     public bool IsCasaCognita(VecInt2 cell) => CasaCognitaCells.Contains(cell);
     
     /// <summary>
-    /// Points are added on every call, even when the cell is already in NewCognitaCells.
+    /// Points are added only for a cell not yet in NewCognitaCells.
     /// </summary>
     private void AddDiscovery(DiscovaryTypes dieType, VecInt2 cell)
     {
-        NewCognitaCells.Add(cell);
-        EstimatedScorePoints += DiscoveryPoints.GetPointsForDiscovery(dieType);
+        if (NewCognitaCells.Add(cell))
+            EstimatedScorePoints += DiscoveryPoints.GetPointsForDiscovery(dieType);
     }
     
     public void CheckNewCoastal(VecInt2 cell)

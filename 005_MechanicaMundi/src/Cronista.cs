@@ -42,9 +42,9 @@ public class Cronista(AAdelantado adelantado, Chronos chronos)
 
 	public void FleetPorted(Settlement settl)
 	{
-		// Settlements flagged by the contract as cognita houses get the discovery wording, and all
-		// others the anchoring wording.
-		if(Contrato.IsCasaCognita(settl.Coor))
+		// Settlements the house did not know when the contract was issued get the discovery
+		// wording, and all others the anchoring wording.
+		if(!Contrato.IsCasaCognita(settl.Coor))
 		{
 			AddLogLine("Неизвестное селение  " + settl.SettlName + "   племени  " + settl.NationName, true);	
 		}

@@ -8,7 +8,7 @@ public static class LandSeedsGen
 {
     /// <summary>
     /// Result depends on the order of landsData. White and native lands reserve their cleared
-    /// areas, and shore cells of later lands inside those areas are skipped.
+    /// areas, and cells of later lands inside those areas are skipped.
     /// </summary>
     public static HashSet<VecInt2> CalcSettlSeeds(Terra _Terra,List<LandData> landsData,int settlDistance, HashSet<VecInt2> fogbidden)
     {
@@ -23,6 +23,7 @@ public static class LandSeedsGen
                 cells.Add(item);
             // Cells in the excluded set never become seeds, whether shore or interior.
             cells.ExceptWith(fogbidden);
+            cells.ExceptWith(allNearSetts);
 
             HashSet<VecInt2> shores = [];
             foreach (var item in cells)

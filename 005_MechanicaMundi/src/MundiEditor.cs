@@ -114,7 +114,8 @@ public class MundiEditor{
     }
 
     /// <summary>
-    /// Each island with any cell outside lockedArea becomes exactly one native domain.
+    /// Each island with any cell outside lockedArea and the realms becomes exactly one native
+    /// domain.
     /// </summary>
     private void CreateIslandsNatives(HashSet<VecInt2> lockedArea, HashSet<VecInt2> settlSeeds, Queue<string> _nativeNames){
         foreach(var landData in LandsData){
@@ -125,6 +126,7 @@ public class MundiEditor{
                     cells.Add(cell);
                 }
                 cells.ExceptWith(lockedArea);
+                cells.ExceptWith(GetAllRealmsCells());
                 if(cells.Count > 0) AddNative(cells, settlSeeds, _nativeNames);
             } 
         }

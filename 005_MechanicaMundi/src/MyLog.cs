@@ -29,10 +29,9 @@ public class MyLog
 
     public float GetSecond()
     {
-        // DateTime.Now is read twice, so the seconds and milliseconds can come from different
-        // instants across a second boundary.
-        int sec = DateTime.Now.Second;
-        int msec = DateTime.Now.Millisecond;
+        DateTime now = DateTime.Now;
+        int sec = now.Second;
+        int msec = now.Millisecond;
         return sec + 0.001f*msec;
     }
 }

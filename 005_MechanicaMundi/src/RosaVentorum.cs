@@ -104,11 +104,11 @@ public class RosaVentorum
 
 	public Wind GetCellWind(VecInt2 coor, bool randomized)
 	{
-		// The cached Wind is returned and modified in place, so randomized calls change the cached
-		// entry.
+		// The cached Wind is returned as it is; a randomized call drifts a copy of it.
 		Wind wind = GetSteadyWind(coor);
 		if(randomized)
 		{
+			wind = new Wind(wind.Course, wind.Force);
 			float cource = wind.Course + randomCourse;
 			if(cource > 360)
 				cource -= 360;

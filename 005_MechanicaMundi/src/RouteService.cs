@@ -55,12 +55,13 @@ public class RouteService
 		if (RouteRequestQueue.Count != 0)
 		{
 			RouteRequest route = RouteRequestQueue.Dequeue();
-			// A request for a unit that is not a fleet is dropped and its callback never runs.
+			// A request for a unit that is not a fleet gets an empty route, as GetRoute gives.
 			if (route.Unit is Fleet fleet)
 			{
 				Route? routeResult = FleetRouteFinder.GetRoute(route.StartCoor, route.EndCoor, fleet);
 				route.Callback?.Invoke(routeResult);
 			}
+			else route.Callback?.Invoke(new());
 
 		}
 	}

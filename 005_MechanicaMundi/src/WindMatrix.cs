@@ -109,11 +109,10 @@ namespace MechanicaMundi
             // results along y.
             float force  = MathUtils.Lerp(force1, force2, y);
 
-            // Course is blended as a plain number, so 350 and 10 blend to 180 rather than through
-            // 0.
-            float course1 = MathUtils.Lerp(leftTop.Course, rigthTop.Course, x);
-            float course2 = MathUtils.Lerp(leftBottom.Course, rigthBottom.Course, x);
-            float course  = MathUtils.Lerp(course1, course2, y);
+            // Course is blended along the shorter arc, so 350 and 10 blend to 0 rather than 180.
+            float course1 = MathUtils.LerpDegrees(leftTop.Course, rigthTop.Course, x);
+            float course2 = MathUtils.LerpDegrees(leftBottom.Course, rigthBottom.Course, x);
+            float course  = MathUtils.LerpDegrees(course1, course2, y);
 
             // A new Wind is built from the blended values, so its type comes from the blended
             // force and not from the cells' types.
