@@ -274,8 +274,8 @@ public partial class Camera : Camera2D
 
     void CameraZoom(InputEvent @event)
     {
-        // --- ZOOM ---
-        if (@event is not InputEventMouseButton mbx)
+        // --- ZOOM --- only on the press of a wheel notch, not on its release
+        if (@event is not InputEventMouseButton mbx || !mbx.Pressed)
             return;
 
         // Shift or Ctrl with the wheel is left to other handlers and does not zoom.

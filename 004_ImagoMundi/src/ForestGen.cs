@@ -154,7 +154,7 @@ internal class ForestGen {
             TreeData treeData = treeDataList[i];                        
             var transform = Transform2D.Identity;
             // The negative Y scale flips the quad vertically.
-            transform = transform.Scaled(new Vector2(0.015f,-0.015f));
+            transform = transform.Scaled(new Vector2(0.015f,-0.015f) * treeData.Scale);
             transform.Origin = treeData.Position;            
             multiMesh.SetInstanceTransform2D(i, transform);
             // Instance index order is the draw order, which is why the list is sorted by SortY

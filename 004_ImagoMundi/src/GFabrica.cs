@@ -105,7 +105,7 @@ internal static class GFabrica{
         var ship3d = CreateShip3D(fleet);
         ship3d.SetNationFlags(fleet.NationName);
 
-        var locus_fleet = (LocusFleet)LocusFleet_scene.Instantiate().Duplicate();
+        var locus_fleet = (LocusFleet)LocusFleet_scene.Instantiate();
         // Added to the units layer before Init, so Init runs on a node already in the scene tree.
         ImagoMundi.Locus.LocusUnitsLayer.AddChild(locus_fleet);
         locus_fleet.Init(Mundi.Terra, ImagoMundi, fleet, ship3d, Mundi.Terra.CellSize.X);
@@ -114,7 +114,7 @@ internal static class GFabrica{
     }
 
     static AShip3D CreateShip3D(Fleet fleet){
-        var ship = (SantaMaria)ResShips3D.SantaMaria_scene.Instantiate().Duplicate();
+        var ship = (SantaMaria)ResShips3D.SantaMaria_scene.Instantiate();
         // Negated about Y so the fleet course maps onto the 3D model's heading.
         ship.RotationDegrees = new Vector3(0, -fleet.Course, 0);
         ship.InitTypeConstruction();

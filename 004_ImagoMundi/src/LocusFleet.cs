@@ -228,8 +228,9 @@ namespace ImagoMundi
 					if (!routedCells.Contains(route[r].Coor)) break;
 					vectors.Add(Terra.CellCenter(route[r].Coor).ToGDVec2());
 				}
-				course_line.Points = GetSmoothPath(vectors.ToArray());
 			}
+			// An empty route still leaves the fleet's own point, which every frame moves.
+			course_line.Points = GetSmoothPath(vectors.ToArray());
 		}
 		private void DisplayCoastalSailing()
 		{
@@ -357,17 +358,15 @@ namespace ImagoMundi
 			selected = null;
 			foreach(var el in sprites.Keys)
 			{ 
-				// Only sprites up to the first hovered one are reset to white. Sprites after it
-				// keep whatever tint they had.
+				// Every sprite is reset to white; the first hovered one is tinted.
 				el.Modulate = Colors.White;
-				if (el.IsHover)
+				if (selected == null && el.IsHover)
 				{ 
 					selected = el; 
 					selected.Modulate = Colors.Wheat;
-					return true;
 				}
 			}
-			return false;
+			return selected != null;
 		}
 		private void NextCoastalSelected( SprtNextCoastal selected_sprt )
 		{

@@ -37,6 +37,11 @@ public partial class TopPnl : MarginContainer
 			LabelHull.Show();
 			fleet.Quartermaster.OnFleetConditionUpdated += SgnlFleetConditionUpdated;
 		}
+		else
+		{
+			IconFleet.Hide();
+			LabelHull.Hide();
+		}
 		UpdateInfo();
 	}
 
