@@ -35,7 +35,6 @@ namespace HexTerra
         public HexMap(MapData data)
         {
             MapData = data;
-            Centers = new Vector2[NofCells.X, NofCells.Y];
             RecalcCells();
 
             // Map degrees divided by pixels. With the defaults, 180/1024 is about 0.176 degrees
@@ -43,7 +42,6 @@ namespace HexTerra
             float degreeInPixelX = (float)MapData.DegreeExtent.X / (float)MapData.MapSize.X;
             float degreeInPixelY = (float)MapData.DegreeExtent.Y / (float)MapData.MapSize.Y;
             DegreeInPixel = new Vector2(degreeInPixelX, degreeInPixelY);
-            inverseCellSize = new Vector2(1.0f / CellSize.X, 1.0f / CellSize.Y);
         }
 
         public VecInt2 MapSize => MapData.MapSize;
@@ -54,9 +52,7 @@ namespace HexTerra
             set
             {
                 MapData.NofCells = value;
-                Centers = new Vector2[value.X, value.Y];
                 RecalcCells();
-                inverseCellSize = new Vector2(1.0f / CellSize.X, 1.0f / CellSize.Y);
             }
         }
 
@@ -77,6 +73,8 @@ namespace HexTerra
             // bottom edges. With the defaults: 1024/64 = 16 on X and 512/47 is about 10.9 on Y.
             // NofCells.Y of 1 divides by zero.
             CellSize = new Vector2((float)MapSize.X / NofCells.X, (float)MapSize.Y / (NofCells.Y - 1));
+            inverseCellSize = new Vector2(1.0f / CellSize.X, 1.0f / CellSize.Y);
+            Centers = new Vector2[NofCells.X, NofCells.Y];
             RecalcCentres();
             RecalcNeibVectors();
         }

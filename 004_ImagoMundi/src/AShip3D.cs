@@ -83,11 +83,6 @@ public abstract partial class AShip3D : Node3D
 		// SailTex holds the plain sail texture while the meshes still show the reef texture, so
 		// ChangeSailTexture leaves them as they are until that texture is put on.
 		SailTex = ResShips3D.SailTexture;
-		foreach (var sm in allSailMats)
-		{
-			if (!lateenMats.Contains(sm))
-				sm.SetShaderParameter("texture_albedo", ResShips3D.ReefSailTexture);
-		}
 	}
 	public void SetNationFlags(string nation)
 	{

@@ -70,8 +70,6 @@ static class ResShips3D {
 		return (ShaderMaterial)FlagMat.Duplicate();
 	}
 
-	static Dictionary<ShipTypes, Texture2D> ShipIcons {get; set;} = [];
-
 
 	/// <summary>
 	/// The icons are loaded by ResUnits from each ship type's folder.
@@ -79,8 +77,6 @@ static class ResShips3D {
 	public static Texture2D GetIcon(ShipTypes shipType) {
 		return ResUnits.GetShipIcon(shipType);
 	}
-
-	static Dictionary<ShipTypes, Texture2D> PortolanSprites {get; set;} = [];
 
 	/// <summary>
 	/// The sprites are loaded by ResUnits from each ship type's folder.

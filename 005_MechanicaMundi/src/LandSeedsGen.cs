@@ -29,8 +29,7 @@ public static class LandSeedsGen
             foreach (var item in cells)
             {
                 if(_Terra.Region(item) == Regions.Shore)
-                    if(!allNearSetts.Contains(item))
-                        shores.Add(item);                 
+                    shores.Add(item);                 
             }
 
             // Each pick removes at least itself from shores, so the loop always ends.

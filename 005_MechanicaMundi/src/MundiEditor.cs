@@ -118,6 +118,7 @@ public class MundiEditor{
     /// domain.
     /// </summary>
     private void CreateIslandsNatives(HashSet<VecInt2> lockedArea, HashSet<VecInt2> settlSeeds, Queue<string> _nativeNames){
+        var realmCells = GetAllRealmsCells();
         foreach(var landData in LandsData){
             HashSet<LandTypes> hashSet = [LandTypes.Island1, LandTypes.Island2];
             if(hashSet.Contains(landData.LandType)){
@@ -126,7 +127,7 @@ public class MundiEditor{
                     cells.Add(cell);
                 }
                 cells.ExceptWith(lockedArea);
-                cells.ExceptWith(GetAllRealmsCells());
+                cells.ExceptWith(realmCells);
                 if(cells.Count > 0) AddNative(cells, settlSeeds, _nativeNames);
             } 
         }
