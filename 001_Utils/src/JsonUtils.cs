@@ -44,13 +44,11 @@ public static class JsonUtils
     }
 
 
-    var json = JsonConvert.SerializeObject(
+    return JsonConvert.SerializeObject(
       obj,
       Formatting.Indented, // human readable
       settings
     );
-
-    return json;
   }
 
   public static T? Deserialize<T>(
@@ -60,12 +58,10 @@ public static class JsonUtils
     if (settings == null)
       settings = DefaultSettings;
 
-    var obj = JsonConvert.DeserializeObject<T>(
+    return JsonConvert.DeserializeObject<T>(
         json,
         settings
     );
-
-    return obj;
   }
 
   private class JsonTraceWriter : ITraceWriter

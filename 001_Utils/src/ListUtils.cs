@@ -31,24 +31,24 @@ public static class ListUtils
   public static List<T> ShuffleList<T>(this List<T> list)
   {
     Random rnd = new Random();
-    var shuffeled = Enumerable.ToList(list);
+    var shuffled = list.ToList();
     var count = list.Count;
     for (int i = count - 1; i > 0; i--)
     {
       var index = rnd.Next(0, i + 1);
 
-      (shuffeled[index], shuffeled[i]) = (shuffeled[i], shuffeled[index]);
+      (shuffled[index], shuffled[i]) = (shuffled[i], shuffled[index]);
 
     }
 
-    return shuffeled;
+    return shuffled;
   }
 
   public static HashSet<T> ShuffleHashSet<T>(this HashSet<T> hashSet)
   {
     var ret = new HashSet<T>();
 
-    foreach (var item in ShuffleList(Enumerable.ToList(hashSet)))
+    foreach (var item in hashSet.ToList().ShuffleList())
       ret.Add(item);
 
     return ret;
@@ -61,7 +61,7 @@ public static class ListUtils
 
   public static Queue<T> ShuffleHashSetToQueue<T>(this HashSet<T> hashSet)
   {
-    return new Queue<T>(ShuffleList(Enumerable.ToList(hashSet)));
+    return new Queue<T>(hashSet.ToList().ShuffleList());
   }
 
   /// <summary>

@@ -1,8 +1,5 @@
 using System;
-using System.Linq;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace Utils;
 public readonly struct VecInt2
@@ -34,9 +31,7 @@ public readonly struct VecInt2
 
   public override bool Equals(object obj)
   {
-    VecInt2 other;
-    if (obj is VecInt2 myvec) other = myvec;
-    else return false;
+    if (obj is not VecInt2 other) return false;
 
     if (this.X == other.X && this.Y == other.Y)
       return true;
