@@ -9,7 +9,7 @@ public partial class ClickableSprite : Sprite2D
 	public bool IsHover = false;
 	public override void _UnhandledInput(InputEvent @event)
 	{
-		if (@event is InputEventMouseMotion inputEventMouseMotion)
+		if (@event is InputEventMouseMotion)
 		{
 			IsHover = false;
 			if (GetRect().HasPoint(GetLocalMousePosition()))

@@ -46,12 +46,11 @@ public class MaterialSaver
                         // saved into one folder overwrite each other's files.
                         SaveResource(resource, resourcePath);
                         // Если ресурс - NoiseTexture2D, сохраняем и его зависимости
-                        GodotObject godotObj = resource as GodotObject;
                         // Duck-typed by method name, so any resource exposing get_noise gets its
                         // noise saved too, not only NoiseTexture2D.
-                        if (godotObj != null && godotObj.HasMethod("get_noise"))
+                        if (resource.HasMethod("get_noise"))
                         {
-                            Variant noiseVar = godotObj.Call("get_noise");
+                            Variant noiseVar = resource.Call("get_noise");
                             if (noiseVar.VariantType == Variant.Type.Object)
                             {
                                 Resource noiseResource = noiseVar.AsGodotObject() as Resource;

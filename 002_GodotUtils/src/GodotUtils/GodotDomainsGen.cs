@@ -1,6 +1,5 @@
 using Godot;
 using Utils;
-using GodotUtils;
 
 namespace GodotUtils{
     public class GodotDomainsGen
@@ -58,7 +57,7 @@ namespace GodotUtils{
         {
             float nx = offset.X + x;
             float ny = offset.Y + y;
-            return (float)DomainsNoise.GetNoise2D(nx, ny);
+            return DomainsNoise.GetNoise2D(nx, ny);
         }
 
 

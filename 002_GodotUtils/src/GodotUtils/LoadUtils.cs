@@ -30,7 +30,7 @@ namespace GodotUtils
         }
         public static Dictionary<string, Texture2D> LoadDictionaryTextures(string folder_path)
         {
-            var ExplosionsTextures = new Dictionary<string, Texture2D>();
+            var textures = new Dictionary<string, Texture2D>();
             if (Directory.Exists(folder_path))
             {
                 // Dictionary keys are file names without extension; two files with the same name
@@ -40,22 +40,22 @@ namespace GodotUtils
                 {
                     // A missing file yields a null texture entry under its name instead of being
                     // skipped.
-                    ExplosionsTextures.Add(Path.GetFileNameWithoutExtension(file_path), LoadUtils.LoadTexture(file_path));
+                    textures.Add(Path.GetFileNameWithoutExtension(file_path), LoadUtils.LoadTexture(file_path));
                 }
             }
-            return ExplosionsTextures;
+            return textures;
         }
         public static Texture2D[] LoadArrayTextures(string folder_path)
         {
             // Unlike the dictionary version, this does not check that the folder exists first.
             string[] pathes = DirUtils.GetFilePathes(folder_path, "*.png");
-            Texture2D[] ExplosionsTextures = new Texture2D[pathes.Length];
-            for (int i = 0; i < ExplosionsTextures.Length; i++)
+            Texture2D[] textures = new Texture2D[pathes.Length];
+            for (int i = 0; i < textures.Length; i++)
             {
-                ExplosionsTextures[i] = LoadUtils.LoadTexture(pathes[i]);
+                textures[i] = LoadUtils.LoadTexture(pathes[i]);
             }
 
-            return ExplosionsTextures;
+            return textures;
         }
     }
 }

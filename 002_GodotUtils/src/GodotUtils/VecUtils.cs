@@ -8,12 +8,12 @@ namespace GodotUtils
     {
         public static Godot.Vector2 ToGDVec2(this VecInt2 vec)
         {
-            return new Godot.Vector2((float)vec.X, (float)vec.Y);
+            return new Godot.Vector2(vec.X, vec.Y);
 
         }
         public static Godot.Vector2 ToGDVec2(this System.Numerics.Vector2 vec)
         {
-            return new Godot.Vector2((float)vec.X, (float)vec.Y);
+            return new Godot.Vector2(vec.X, vec.Y);
 
         }
         public static Godot.Vector2I ToGDVec2I(this VecInt2 vec)
