@@ -185,34 +185,34 @@ namespace HexTerra
             // The fraction inside the cell rectangle is folded into one corner quadrant, so a
             // single diagonal test (xr + 2·yr > 1.25) can decide which hex the point falls in.
             bool is_even = yi % 2 == 0;
-            int quator = 1;
+            int quadrant = 1;
 
             if (is_even && xr > 0.5f)
             {
-                quator = 2;
+                quadrant = 2;
                 xr = 1 - xr;
             }
             else if (!is_even && xr <= 0.5f)
             {
-                quator = 3;
+                quadrant = 3;
                 yr = 1 - yr;
             }
             else if (!is_even && xr > 0.5f)
             {
-                quator = 4;
+                quadrant = 4;
                 xr = 1 - xr;
                 yr = 1 - yr;
             }
 
             if (xr + 2 * yr > 0.5f + 0.75f)
             {
-                if (quator == 1 || quator == 2) yi++;
+                if (quadrant == 1 || quadrant == 2) yi++;
             }
             else
             {
-                if (quator == 2) xi++;
-                if (quator == 3) yi++;
-                if (quator == 4)
+                if (quadrant == 2) xi++;
+                if (quadrant == 3) yi++;
+                if (quadrant == 4)
                 {
                     yi++;
                     xi++;
@@ -402,9 +402,9 @@ namespace HexTerra
         public Dirs DirToNeighbour(VecInt2 coor, VecInt2 neib_coor)
         {
             // If neib_coor is not a neighbour, the result falls back to NE.
-            Dirs result = Dirs.NE; ;
+            Dirs result = Dirs.NE;
 
-            foreach (Dirs dir in (Dirs[])Enum.GetValues(typeof(Dirs)))
+            foreach (Dirs dir in Enum.GetValues<Dirs>())
             {
                 if (neib_coor == GetNeighbour(coor, dir)) result = dir;
             }

@@ -192,8 +192,8 @@ namespace HexTerra
                 [1] = [.. ShoreLevel1]
             };
 
-            FindContitents(levels);
-            FindSmallContitents(levels);
+            FindContinents(levels);
+            FindSmallContinents(levels);
             FindLargeIslands(levels);
 
             HashSet<Utils.VecInt2> visited = [];
@@ -273,39 +273,39 @@ namespace HexTerra
         /// Находим все континенты.
         /// </summary>
         /// <param name="levels"></param>
-        private void FindContitents(Dictionary<int, HashSet<Utils.VecInt2>> levels)
+        private void FindContinents(Dictionary<int, HashSet<Utils.VecInt2>> levels)
         {
             while (levels[4].Count > 0)
             {
                 int landNum = Terra.LandMassesTypes.Count + 1;
                 Terra.AddLandMass(landNum, LandTypes.Continent);
                 var startCoor = levels[4].First();
-                Queue<Utils.VecInt2> stack = new();
-                stack.Enqueue(startCoor);
+                Queue<Utils.VecInt2> queue = new();
+                queue.Enqueue(startCoor);
                 levels[4].Remove(startCoor);
                 Terra.SetLandNum(startCoor, landNum);
 
-                while (stack.Count > 0)
+                while (queue.Count > 0)
                 {
-                    var coor = stack.Dequeue();
+                    var coor = queue.Dequeue();
 
                     foreach (var neib_coor in Terra.GetNeighbours(coor))
                     {
                         if (levels[4].Contains(neib_coor))
                         {
-                            stack.Enqueue(neib_coor);
+                            queue.Enqueue(neib_coor);
                             levels[4].Remove(neib_coor);
                             Terra.SetLandNum(neib_coor, landNum);
                         }
                         else if (levels[3].Contains(neib_coor))
                         {
-                            stack.Enqueue(neib_coor);
+                            queue.Enqueue(neib_coor);
                             levels[3].Remove(neib_coor);
                             Terra.SetLandNum(neib_coor, landNum);
                         }
                         else if (levels[2].Contains(neib_coor))
                         {
-                            stack.Enqueue(neib_coor);
+                            queue.Enqueue(neib_coor);
                             levels[2].Remove(neib_coor);
                             Terra.SetLandNum(neib_coor, landNum);
                         }
@@ -323,33 +323,33 @@ namespace HexTerra
         /// Same flood as for continents, started from level 3 cells that no continent reached.
         /// These land masses have no level 4 core.
         /// </summary>
-        private void FindSmallContitents(Dictionary<int, HashSet<Utils.VecInt2>> levels)
+        private void FindSmallContinents(Dictionary<int, HashSet<Utils.VecInt2>> levels)
         {
             while (levels[3].Count > 0)
             {
                 int landNum = Terra.LandMassesTypes.Count + 1;
                 Terra.AddLandMass(landNum, LandTypes.SmallContinent);
                 var startCoor = levels[3].First();
-                Queue<Utils.VecInt2> stack = new();
-                stack.Enqueue(startCoor);
+                Queue<Utils.VecInt2> queue = new();
+                queue.Enqueue(startCoor);
                 levels[3].Remove(startCoor);
                 Terra.SetLandNum(startCoor, landNum);
 
-                while (stack.Count > 0)
+                while (queue.Count > 0)
                 {
-                    var coor = stack.Dequeue();
+                    var coor = queue.Dequeue();
 
                     foreach (var neib_coor in Terra.GetNeighbours(coor))
                     {
                         if (levels[3].Contains(neib_coor))
                         {
-                            stack.Enqueue(neib_coor);
+                            queue.Enqueue(neib_coor);
                             levels[3].Remove(neib_coor);
                             Terra.SetLandNum(neib_coor, landNum);
                         }
                         else if (levels[2].Contains(neib_coor))
                         {
-                            stack.Enqueue(neib_coor);
+                            queue.Enqueue(neib_coor);
                             levels[2].Remove(neib_coor);
                             Terra.SetLandNum(neib_coor, landNum);
                         }
@@ -374,20 +374,20 @@ namespace HexTerra
                 int landNum = Terra.LandMassesTypes.Count + 1;
                 Terra.AddLandMass(landNum, LandTypes.LargeIsland);
                 var startCoor = levels[2].First();
-                Queue<Utils.VecInt2> stack = new();
-                stack.Enqueue(startCoor);
+                Queue<Utils.VecInt2> queue = new();
+                queue.Enqueue(startCoor);
                 levels[2].Remove(startCoor);
                 Terra.SetLandNum(startCoor, landNum);
 
-                while (stack.Count > 0)
+                while (queue.Count > 0)
                 {
-                    var coor = stack.Dequeue();
+                    var coor = queue.Dequeue();
 
                     foreach (var neib_coor in Terra.GetNeighbours(coor))
                     {
                         if (levels[2].Contains(neib_coor))
                         {
-                            stack.Enqueue(neib_coor);
+                            queue.Enqueue(neib_coor);
                             levels[2].Remove(neib_coor);
                             Terra.SetLandNum(neib_coor, landNum);
                         }
