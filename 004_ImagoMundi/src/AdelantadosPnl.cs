@@ -9,7 +9,7 @@ public partial class AdelantadosPnl : MarginContainer
 {
 	private Mundi Mundi;
 	private PrInfo PrInfo;
-	private readonly Dictionary<AAdelantado, Label> AdelReputasion = new Dictionary<AAdelantado, Label>();
+	private readonly Dictionary<AAdelantado, Label> AdelReputation = new Dictionary<AAdelantado, Label>();
 
 	private GridContainer table;
 	private Label lb_name;
@@ -53,7 +53,7 @@ public partial class AdelantadosPnl : MarginContainer
 
 				// The player's row reuses the template labels themselves, so its reputation label
 				// is the one tracked for later refreshes.
-				AdelReputasion.Add(adel, lb_reputation);
+				AdelReputation.Add(adel, lb_reputation);
 			}
 			else
 			{
@@ -63,14 +63,14 @@ public partial class AdelantadosPnl : MarginContainer
 				nameInstance.AddThemeColorOverride("font_color", GColors.AdelantadoColors[adel.AdelNum]);
 				nameInstance.Text = adel.AdelantadoName;
 
-				Label reputasionInstance = (Label)lb_reputation.Duplicate();
-				reputasionInstance.AddThemeColorOverride("font_color", GColors.AdelantadoColors[adel.AdelNum]);
-				reputasionInstance.Text = adel.Reputation.ToString();
+				Label reputationInstance = (Label)lb_reputation.Duplicate();
+				reputationInstance.AddThemeColorOverride("font_color", GColors.AdelantadoColors[adel.AdelNum]);
+				reputationInstance.Text = adel.Reputation.ToString();
 
 				table.AddChild(nameInstance);
-				table.AddChild(reputasionInstance);
+				table.AddChild(reputationInstance);
 
-				AdelReputasion.Add(adel, reputasionInstance);
+				AdelReputation.Add(adel, reputationInstance);
 			}
 		}
 	}
@@ -88,9 +88,9 @@ public partial class AdelantadosPnl : MarginContainer
 
 	void UpdateInfo()
 	{
-		foreach (var adelReputasion in AdelReputasion)
+		foreach (var adelReputation in AdelReputation)
 		{
-			adelReputasion.Value.Text = adelReputasion.Key.Reputation.ToString();
+			adelReputation.Value.Text = adelReputation.Key.Reputation.ToString();
 		}
 	}
 }

@@ -119,8 +119,8 @@ namespace ImagoMundi
 				// Painting goes over the current player texture, and the capture replaces it, so
 				// each call adds to what was already known.
 				VP_cognita_sprite.Texture = playerCognitaTexture;
-				Image blank = await GetCognitaImage(newCogCells, newHorCells);
-				playerCognitaTexture = ImageTexture.CreateFromImage(blank);
+				Image image = await GetCognitaImage(newCogCells, newHorCells);
+				playerCognitaTexture = ImageTexture.CreateFromImage(image);
 
 				Locus.UpdateCognita(playerCognitaTexture);
 				Portolan.UpdateCognita(playerCognitaTexture);
@@ -146,8 +146,8 @@ namespace ImagoMundi
 				// fleet leaves stay revealed.
 				VP_cognita_sprite.Texture = playerCognitaTexture;
 				
-				Image blank = await GetUnitCognitaImage(pos);
-				playerCognitaTexture = ImageTexture.CreateFromImage(blank);
+				Image image = await GetUnitCognitaImage(pos);
+				playerCognitaTexture = ImageTexture.CreateFromImage(image);
 				
 				Locus.UpdateCognita(playerCognitaTexture);
 				Portolan.UpdateCognita(playerCognitaTexture);
@@ -170,7 +170,7 @@ namespace ImagoMundi
 			await ToSignal(GetTree(), SceneTree.SignalName.ProcessFrame);
 			await ToSignal(GetTree(), SceneTree.SignalName.ProcessFrame);
 
-			var blank = VP_cognita.GetTexture().GetImage();
+			var image = VP_cognita.GetTexture().GetImage();
 			// Masks are removed after capture so they don't show up again in the next render.
 			ClearPaintSprites();
 			// The viewport goes back to idle; with the node hidden it stops rendering until the
@@ -178,7 +178,7 @@ namespace ImagoMundi
 			VP_cognita.RenderTargetUpdateMode = SubViewport.UpdateMode.WhenParentVisible;
 			Hide();
 
-			return blank;
+			return image;
 
 		}
 
@@ -201,12 +201,12 @@ namespace ImagoMundi
 			await ToSignal(GetTree(), SceneTree.SignalName.ProcessFrame);
 			await ToSignal(GetTree(), SceneTree.SignalName.ProcessFrame);
 
-			var blank = VP_cognita.GetTexture().GetImage();
+			var image = VP_cognita.GetTexture().GetImage();
 			ClearPaintSprites();
 			VP_cognita.RenderTargetUpdateMode = SubViewport.UpdateMode.WhenParentVisible;
 			Hide();
 
-			return blank;
+			return image;
 
 		}
 

@@ -99,10 +99,10 @@ public partial class ContratoPnl : MarginContainer
 		Hide();
 	}
 
-	public void ContratoTargetSelected(VecInt2 coorinates)
+	public void ContratoTargetSelected(VecInt2 coordinates)
 	{
 		// Builds the contract offered for the chosen cell so it can be reviewed before signing.
-		ContratoData contratoData = Casa.GetContrato(Player, coorinates);
+		ContratoData contratoData = Casa.GetContrato(Player, coordinates);
 		DisplayContrato(contratoData);
 		
 		Show();

@@ -22,16 +22,16 @@ public partial class EventNode : Control
     {
         // Unsubscribes from the previous fleet first, so only the current focal fleet can open the
         // panel.
-        if (focalUnit is Fleet fl1)
+        if (focalUnit is Fleet oldFleet)
         {
-            fl1.OnEventActivated -= SgnlOnEventActivated;
+            oldFleet.OnEventActivated -= SgnlOnEventActivated;
         }
 
         focalUnit = unit;
 
-        if (focalUnit is Fleet fl)
+        if (focalUnit is Fleet fleet)
         {
-            fl.OnEventActivated += SgnlOnEventActivated;
+            fleet.OnEventActivated += SgnlOnEventActivated;
         }
 
     }

@@ -77,7 +77,7 @@ namespace ImagoMundi
 			controlShallowRadius *= cellSizeX; 
 			settingCourseRadius = 3.5f * Terra.CellSize.X;
 			fleet.OnSetSails += SgnlSetSails;
-			fleet.OnNewCell += SgnNewCell;
+			fleet.OnNewCell += SgnlNewCell;
 			fleet.OnSailingModeChanged += SgnlSailingModeChanged;
 			fleet.OnSelectNextCoastal += targets => SgnlSelectNextCoastal(targets);
 			fleet.OnRouteChanged += SgnlRouteChanged;
@@ -107,7 +107,7 @@ namespace ImagoMundi
 			coastalSelection = true;
 			DisplayCoastals(targets);
 		}
-		public void SgnNewCell()
+		public void SgnlNewCell()
 		{
 		}
 		private void DisplayCoastals(List<VecInt2> targets)
@@ -306,7 +306,7 @@ namespace ImagoMundi
 				DisplayRoute();
 				return;
 			}
-			if ((Fleet.SailingMode == SailingModes.CoastalSailing))
+			if (Fleet.SailingMode == SailingModes.CoastalSailing)
 			{ 
 				DisplayCoastalSailing(); 
 				return;

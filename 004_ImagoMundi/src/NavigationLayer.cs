@@ -44,10 +44,10 @@ public partial class NavigationLayer: Node2D
     {
         // Detach from the previous fleet before switching, or its moves and route edits would keep
         // redrawing for a unit no longer in focus.
-        if (_focalUnit is Fleet ff) 
+        if (_focalUnit is Fleet oldFleet) 
         {
-            ff.OnNewCell -= this.SgnlFleetNewCell;
-            ff.OnRouteChanged -= this.SgnlRouteChanged;
+            oldFleet.OnNewCell -= this.SgnlFleetNewCell;
+            oldFleet.OnRouteChanged -= this.SgnlRouteChanged;
         }
 
         _focalUnit = unit;

@@ -34,20 +34,20 @@ public partial class NoticeNode : CenterContainer
 	{
 		// Detach from the previous fleet first, so a fleet no longer followed stops opening
 		// notices; a unit that is not a Fleet, or null, leaves nothing subscribed.
-		if (focalUnit is Fleet fleet)
+		if (focalUnit is Fleet oldFleet)
 		{
-			fleet.OnNotice -= DisplayNotice;
-			fleet.OnZoneEnter -= SgnlOnZoneEnter;
-			fleet.OnZoneLeft -= SgnlOnZoneLeft;
+			oldFleet.OnNotice -= DisplayNotice;
+			oldFleet.OnZoneEnter -= SgnlOnZoneEnter;
+			oldFleet.OnZoneLeft -= SgnlOnZoneLeft;
 		}
 
 		focalUnit = unit;
 
-		if (focalUnit is Fleet fleetToo)
+		if (focalUnit is Fleet fleet)
 		{
-			fleetToo.OnNotice += DisplayNotice;
-			fleetToo.OnZoneEnter += SgnlOnZoneEnter;
-			fleetToo.OnZoneLeft += SgnlOnZoneLeft;
+			fleet.OnNotice += DisplayNotice;
+			fleet.OnZoneEnter += SgnlOnZoneEnter;
+			fleet.OnZoneLeft += SgnlOnZoneLeft;
 		}
 	}
 

@@ -125,11 +125,10 @@ public partial class PadronReal : Node2D
             set.Add(e);
         }
 
-        var list = set;
         // cognitaCells is never added to here, so this removes nothing and every known cell is
         // passed on each update.
-        list.ExceptWith(cognitaCells);
-        var tex = await CognitaNode.GetPadronRealCognitaTextureAsync(list);
+        set.ExceptWith(cognitaCells);
+        var tex = await CognitaNode.GetPadronRealCognitaTextureAsync(set);
         Mat.SetShaderParameter("cognita_tex", tex);
 
         PrSettlLayer.UpdateCognita(Player.Nation.Casa.Settlements);

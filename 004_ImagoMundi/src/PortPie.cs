@@ -52,21 +52,21 @@ public partial class PortPie : TextureRect
         _fleet.OnSailingModeChanged += SgnlSailingModeChanged;
         // Only refreshes the picture when already docked; showing or hiding waits for the next
         // mode change.
-        if (_fleet.SailingMode == MechanicaMundi.SailingModes.InPort) UpdateCentralTxture();
+        if (_fleet.SailingMode == MechanicaMundi.SailingModes.InPort) UpdateCentralTexture();
     }
     public void SgnlSailingModeChanged(object sender, MechanicaMundi.Fleet.SailingModeChangedEventArgs e)
     {
         if (_fleet.SailingMode == MechanicaMundi.SailingModes.InPort)
         {
             this.Show();
-            UpdateCentralTxture();
+            UpdateCentralTexture();
         }
         else this.Hide();
     }
     /// <summary>
     /// A settlement type outside these four keeps whatever textures were set before.
     /// </summary>
-    void UpdateCentralTxture()
+    void UpdateCentralTexture()
     {
         MechanicaMundi.Settlement port = _fleet.BaySettlement;
         if      (port.SettlType == MechanicaMundi.SettlTypes.City)

@@ -44,7 +44,7 @@ public partial class Portolan : Node2D
 		Tempus = tempus;
 		NavigationLayer.ConnectNodes(tempus);
 
-		camera.OnZoomChanged += sgnlCameraZoomChanged;
+		camera.OnZoomChanged += SgnlCameraZoomChanged;
 	}
 
 	/// <summary>
@@ -115,13 +115,10 @@ public partial class Portolan : Node2D
 		TestPortolanLayer.NewDay();
 	}
 
-	private void sgnlCameraZoomChanged(Camera2D camera)
+	private void SgnlCameraZoomChanged(Camera2D camera)
 	{
-		var zoom = camera.Zoom;
-		var zm = zoom.X;
-
 		// Keeps the fleet sprite a constant size on screen: at zoom 1 it is scaled by 8, at zoom 4
 		// by 2, so its drawn size stays the same as the camera zooms.
-		NavigationLayer.PortolanFleet.ScaleFleetSprite(8f / zm);
+		NavigationLayer.PortolanFleet.ScaleFleetSprite(8f / camera.Zoom.X);
 	}
 }

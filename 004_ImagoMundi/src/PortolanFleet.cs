@@ -298,7 +298,7 @@ public partial class PortolanFleet : Node2D
 
         if( currentState == State.SetCourse )
         {
-            if( @event is InputEventMouseMotion mouseMotion )
+            if( @event is InputEventMouseMotion )
             {
                 // Offset from the fleet in world units; the arrow appears only within
                 // courseArrowDistance.
@@ -323,14 +323,14 @@ public partial class PortolanFleet : Node2D
         {
             if( @event is InputEventMouseMotion )
             {
-                Vector2 gpos = (Vector2)GetGlobalMousePosition();
+                Vector2 gpos = GetGlobalMousePosition();
                 cursor_sprt.Position = gpos;
                 CheckForbidden(gpos);
             }
 
             else if( !forbidden && MouseInp.LeftClick(@event) )
             {
-                System.Numerics.Vector2 globalMousePos = ((Vector2)GetGlobalMousePosition()).FromGDVec2();
+                System.Numerics.Vector2 globalMousePos = GetGlobalMousePosition().FromGDVec2();
                 if( Terra.IsPointInMap(globalMousePos) )
                 {
                     AddRoutePoint(globalMousePos);
@@ -346,15 +346,15 @@ public partial class PortolanFleet : Node2D
         // early return.
         forbidden = true;
 
-        VecInt2 prdCoor = Terra.CoorFromPoint(pos.FromGDVec2());
-        if( prdCoor == VecInt2.None )
+        VecInt2 coor = Terra.CoorFromPoint(pos.FromGDVec2());
+        if( coor == VecInt2.None )
         {
             return;
         }
 
         // && binds tighter than ||, so a cell is allowed if it is sea, or if it is neither cognita
         // nor a horizon shore.
-        if( Terra.IsSeaRegion(prdCoor) || !Navigator.IsCognita(prdCoor) && !Navigator.IsHorizonShore(prdCoor) )
+        if( Terra.IsSeaRegion(coor) || !Navigator.IsCognita(coor) && !Navigator.IsHorizonShore(coor) )
         {
             forbidden = false;
             cursor_sprt.Modulate = Colors.Green;

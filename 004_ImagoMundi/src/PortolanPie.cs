@@ -39,7 +39,7 @@ namespace ImagoMundi
             bt_anchor = GetNode<TextureButton>("bt_anchor");
             // Mode handlers need _fleet, NavigationLayer and Tempus. ConnectNodes and
             // SetFocalFleet must run before the player can click.
-            bt_course.Toggled += (p) => OnAcivateCourse(p);
+            bt_course.Toggled += (p) => OnActivateCourse(p);
             bt_coastal.Toggled += (p) => OnActivateCoastalSailing(p);
             bt_inRoute.Toggled += (p) => OnActivateRoute(p);
             bt_anchor.Toggled += (p) => OnAnchor(p);
@@ -239,7 +239,7 @@ namespace ImagoMundi
         /// A mode button cannot be switched off by clicking it again. Releasing it re-presses it
         /// without a signal, so the mode only changes when another mode is chosen.
         /// </summary>
-        void OnAcivateCourse(bool pressed)
+        void OnActivateCourse(bool pressed)
         {
             if (pressed) {
                 // Stop the autopilot before switching, so it no longer steers under the new mode.

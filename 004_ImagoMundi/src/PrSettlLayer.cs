@@ -26,7 +26,7 @@ public partial class PrSettlLayer : Node2D
 	{
 		foreach (Settlement settl in settlements)
 		{
-			if (!(PrSettls.ContainsKey(settl)))
+			if (!PrSettls.ContainsKey(settl))
 			{
 				AddPrSettle(settl);
 			}

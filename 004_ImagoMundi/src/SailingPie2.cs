@@ -28,7 +28,7 @@ public partial class SailingPie2 : TextureRect
         bt_anchor = (TextureButton)GetNode("bt_anchor");
         bt_coastal = (TextureButton)GetNode("bt_coastal");
 
-        bt_course.Toggled += p => OnAcivateCourse(p);
+        bt_course.Toggled += p => OnActivateCourse(p);
         bt_coastal.Toggled += p => OnActivateCoastalSailing(p);
         bt_inRoute.Toggled += p => OnActivateRoute(p);
         bt_anchor.Toggled += p => OnAnchor(p);
@@ -178,7 +178,7 @@ public partial class SailingPie2 : TextureRect
     /// Releasing a pressed mode button re-presses it without a signal, so a mode can only be left
     /// by pressing another button; the same holds for the other three handlers.
     /// </summary>
-    private void OnAcivateCourse(bool pressed)
+    private void OnActivateCourse(bool pressed)
     {
         if (pressed)
         {

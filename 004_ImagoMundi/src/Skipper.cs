@@ -63,7 +63,7 @@ namespace ImagoMundi
                 sails == Sails.Anchor || sails == Sails.Drift
             )
             {
-                if ((state == Sails.ReefSails))
+                if (state == Sails.ReefSails)
                     SetSails(_ship3D.noReefSailMats);
                 if (state == Sails.FullSails)
                     SetSails(_ship3D.allSailMats);
@@ -72,14 +72,14 @@ namespace ImagoMundi
             //Only have the reef set sails
             if (sails == Sails.ReefSails)
             {
-                if ((state == Sails.Anchor || state == Sails.Drift))
+                if (state == Sails.Anchor || state == Sails.Drift)
                     LowerSails(_ship3D.noReefSailMats);
                 if (state == Sails.FullSails)
                     SetSails(_ship3D.reefSailMats);
             }
             if (sails == Sails.FullSails)
             {
-                if ((state == Sails.Anchor || state == Sails.Drift))
+                if (state == Sails.Anchor || state == Sails.Drift)
                     LowerSails(_ship3D.allSailMats);
                 if (state == Sails.ReefSails)
                     LowerSails(_ship3D.reefSailMats);

@@ -23,7 +23,7 @@ public partial class TargetsLayer : Node2D
     Terra Terra;
     Player Player;
 
-    ContratoPnl CasaPnl;
+    ContratoPnl ContratoPnl;
     PadronReal PadronReal;
 
     Sprite2D sprt_target;
@@ -41,7 +41,7 @@ public partial class TargetsLayer : Node2D
         lb_name.Hide();
     }
 
-    public void ConnectNodes(ContratoPnl casaPnl) => CasaPnl = casaPnl;
+    public void ConnectNodes(ContratoPnl contratoPnl) => ContratoPnl = contratoPnl;
 
     public void LoadMundi(Mundi mundi)
     {
@@ -97,7 +97,7 @@ public partial class TargetsLayer : Node2D
     void TargetSelected()
     {
         _selectMode = false;
-        CasaPnl.ContratoTargetSelected(CasaTargetSprites[_selectedSprite]);
+        ContratoPnl.ContratoTargetSelected(CasaTargetSprites[_selectedSprite]);
     }
 
     bool _selectMode = false;
@@ -192,10 +192,7 @@ public partial class TargetsLayer : Node2D
         // Search contracts get no destination marker.
         if(Player.HasContrato && Player.Contrato.ContratoType != MechanicaMundi.ContratoTypes.Busqueda)
         {
-            var res = DisplayTarget(PadronReal.GetDisPos(Terra.CellCenter(Player.Contrato.TargetCell)), Colors.Green, $"");
-            Sprite2D sprt = res.sprt;
-            
-            currentContratoTarget = sprt;
+            currentContratoTarget = DisplayTarget(PadronReal.GetDisPos(Terra.CellCenter(Player.Contrato.TargetCell)), Colors.Green).sprt;
         }
     }
 }

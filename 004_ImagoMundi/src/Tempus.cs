@@ -226,9 +226,8 @@ public partial class Tempus : Node
 
             while (HourFract >= 1)
             {
-                var Floor = HourFract;
                 // The remainder is kept rather than reset to zero so no fractional time is lost.
-                HourFract = Floor - 1;
+                HourFract -= 1;
                 NewHour();
             }
 

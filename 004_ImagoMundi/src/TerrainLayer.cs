@@ -78,15 +78,15 @@ internal partial class TerrainLayer : Node2D
 
 		// Copies of the keys are taken so entries can be deleted while iterating; anything now
 		// outside the range is freed.
-		var mm = new HashSet<VecInt2>(TerrainSprites.Keys);
-		var mu = new HashSet<VecInt2>(TerrainMultiMeshes.Keys);
+		var staleSpriteCells = new HashSet<VecInt2>(TerrainSprites.Keys);
+		var staleMeshCells = new HashSet<VecInt2>(TerrainMultiMeshes.Keys);
 
-		mm.ExceptWith(cellsInRange);
-		mu.ExceptWith(cellsInRange);
+		staleSpriteCells.ExceptWith(cellsInRange);
+		staleMeshCells.ExceptWith(cellsInRange);
 
-		foreach (VecInt2 coor in mm)
+		foreach (VecInt2 coor in staleSpriteCells)
 			DeleteTerrainSprites(coor);
-		foreach (VecInt2 coor in mu)
+		foreach (VecInt2 coor in staleMeshCells)
 			DeleteMultiMesh(coor);
 
 		// Fog sprites mark unknown landmarks: peaks within two cells and hills on neighbouring
@@ -95,7 +95,7 @@ internal partial class TerrainLayer : Node2D
         var fogCells = Terra.CellsInRange(_focalUnit.Coor, 2);
         foreach (VecInt2 cell in fogCells)
         {
-			if (Terra.Terrain(cell) == Terrains.Hill_Peaks & !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
+			if (Terra.Terrain(cell) == Terrains.Hill_Peaks && !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
 			{
 				AddFogSprite(cell);
 				legitFogCells.Add(cell);
@@ -103,7 +103,7 @@ internal partial class TerrainLayer : Node2D
 		}
 		foreach (VecInt2 cell in _focalUnit.Neibs)
 		{
-			if (Terra.Terrain(cell) == Terrains.Hills & !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
+			if (Terra.Terrain(cell) == Terrains.Hills && !_focalUnit.Adelantado.Cartograph.IsCognita(cell))
 			{
 				AddFogSprite(cell);
 				legitFogCells.Add(cell);

@@ -203,8 +203,8 @@ public partial class UiImagoMundi : CanvasLayer
 
         // The previous fleet is unsubscribed first so only the current focal fleet can pause time,
         // and passing the same fleet twice still leaves a single handler.
-        if (_focalUnit is Fleet focal1)
-            focal1.OnSelectNextCoastal -= OnFocalSelectNextCoastal;
+        if (_focalUnit is Fleet oldFleet)
+            oldFleet.OnSelectNextCoastal -= OnFocalSelectNextCoastal;
         _focalUnit = unit;
 
         //Si la unidad es flota, intercambia valores con el Compass

@@ -1,6 +1,5 @@
 using Godot;
 using HexTerra;
-using System.Runtime.CompilerServices;
 
 namespace ImagoMundi;
 

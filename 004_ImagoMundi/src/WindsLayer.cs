@@ -1,6 +1,5 @@
 using Godot;
 using GodotUtils;
-using Godot.Bridge;
 using HexTerra;
 using MechanicaMundi;
 using System.Collections.Generic;
