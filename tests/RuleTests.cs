@@ -66,7 +66,7 @@ public class RuleTests
         Dictionary<ModEffectTypes, float>? MoveTo(Fleet fleet, VecInt2 cell)
         {
             fleet.Coor = cell;
-            calm.ChekFleetInZone(fleet);
+            calm.CheckFleetInZone(fleet);
             fleet.Quartermaster.NewHour();
             return fleet.ActiveModifiers.SingleOrDefault(m => m.ModifierName == "Calm")?.Effects;
         }
@@ -127,6 +127,6 @@ public class RuleTests
     {
         _ = GameWorld.Root;
         Assert.Throws<FileNotFoundException>(() => Configs.LoadShipConfigs(Directory.CreateTempSubdirectory().FullName));
-        Assert.Throws<KeyNotFoundException>(() => Configs.GetModifireCfg("Unknown"));
+        Assert.Throws<KeyNotFoundException>(() => Configs.GetModifierCfg("Unknown"));
     }
 }

@@ -11,7 +11,7 @@ public class StartTests
     {
         _ = GameWorld.Root;
         Assert.All(Enum.GetValues<ShipTypes>(), t => Assert.Equal(181, Configs.GetShipCfg(t).PolarDiagram.Length));
-        Assert.All(new[] { "Leventik", "IncognitaCoastal", "PortDaily", "OceanDaily" }, m => Assert.NotEmpty(Configs.GetModifireCfg(m)));
+        Assert.All(new[] { "Leventik", "IncognitaCoastal", "PortDaily", "OceanDaily" }, m => Assert.NotEmpty(Configs.GetModifierCfg(m)));
         Assert.All(Enum.GetValues<ZoneTypes>(), z => Assert.Equal(3, Configs.GetZoneCfg(z).Probabilities.Length));
         var heat = Configs.GetZoneCfg(ZoneTypes.Heat);
         Assert.All(new[] { heat.ModEffects1, heat.ModEffects2, heat.ModEffects3 }, e => Assert.Contains(ModEffectTypes.Provision, e.Keys));

@@ -121,7 +121,7 @@ public abstract class AAdelantado
 
     protected abstract void FleetPortedOverride(Settlement baySettlement);
     protected abstract void FleetLeftPortOverride(Settlement baySettlement);
-    private void AddReputaion(int r) => _data.Reputation += r;
+    private void AddReputation(int r) => _data.Reputation += r;
 
     /// <summary>
     /// Reputation is the sum of count times points per discovery kind, primary and secondary tables
@@ -137,7 +137,7 @@ public abstract class AAdelantado
         foreach (var discoveryItem in voyageResult.SecondaryDiscoveries)
             addedReputation += discoveryItem.Value * DiscoveryPoints.GetPointsForSecondaryDiscovery(discoveryItem.Key);
 
-        AddReputaion(addedReputation);
+        AddReputation(addedReputation);
 
         voyageResult.NumVoyage = Voyage.NumVoyage;
         voyageResult.StartDate = Voyage.StartDate;

@@ -101,17 +101,9 @@ public abstract class AUnit
         return way;
     }
 
-    public (float dist, float time) GetRouteInfo()
-    {
-        (float days, float crow_miles) = Route.GetRouteInfo();
-        return (days, crow_miles);
-    }
+    public (float dist, float time) GetRouteInfo() => Route.GetRouteInfo();
 
-    public (float,float) GetSectorInfo(int s)
-    {
-        (float days, float crow_miles) = Route.GetSectorInfo(s);
-        return (days, crow_miles);
-    }
+    public (float,float) GetSectorInfo(int s) => Route.GetSectorInfo(s);
 
     protected void UpdateRouteData()
     {

@@ -104,7 +104,7 @@ namespace MechanicaMundi
         /// <summary>
         /// Проверка вхождения флота в. Выход из.
         /// </summary>
-        public void ChekFleetInZone(Fleet fleet)
+        public void CheckFleetInZone(Fleet fleet)
         {
             // Если флот входит в зону.
             for (int num = 0; num < _areas.Length; num++)

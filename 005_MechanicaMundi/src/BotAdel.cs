@@ -121,14 +121,12 @@ public class BotAdel : AAdelantado
         // начинаем с приоритетных
         if (targets.coastal.Count != 0)
         {
-            var tgt = targets.coastal.GetRandomItem();
-            return tgt;
+            return targets.coastal.GetRandomItem();
         }
 
         if (targets.oceanic.Count != 0)
         {
-            var tgt = targets.oceanic.GetRandomItem();
-            return tgt;
+            return targets.oceanic.GetRandomItem();
         }
 
         return VecInt2.None;

@@ -25,7 +25,7 @@ public class Cargo
 	public float GetTradeGoods(GoodsTypes goods)
 	{
 		if(_goods.ContainsKey(goods))
-			return _goods[goods] = _goods[goods]; 
+			return _goods[goods]; 
 		return 0;
 	}
 	

@@ -53,7 +53,7 @@ public class Casa
         Dictionary<DiscovaryTypes, int> secondaryDiscoveries = new ();
         // Every discovery type starts at zero, so the result dictionaries hold a key for each type
         // even when nothing of that type was found.
-        foreach (DiscovaryTypes value in Enum.GetValues(typeof(DiscovaryTypes)))
+        foreach (DiscovaryTypes value in Enum.GetValues<DiscovaryTypes>())
         {
             discoveries.Add(value, 0);
             secondaryDiscoveries.Add(value, 0);
@@ -171,17 +171,17 @@ public class Casa
             coastalTargets.Add(coor);
             
         // Targets already handed to an explorer are left out of the new list.
-        List<VecInt2> occupedTargets = AdelantadoTargets.Values.ToList();
+        List<VecInt2> occupiedTargets = AdelantadoTargets.Values.ToList();
 
         List<TargetFilterData> allTargets = new ();
         foreach (var target in coastalTargets)
         {
-            if (!occupedTargets.Contains(target))
+            if (!occupiedTargets.Contains(target))
                 allTargets.Add(new TargetFilterData() { Cell = target, Type = TargetCellTypes.Coastal });
         }
         foreach (var target in oceanTargets)
         {
-            if (!occupedTargets.Contains(target))
+            if (!occupiedTargets.Contains(target))
                 allTargets.Add(new TargetFilterData() { Cell = target, Type = TargetCellTypes.Ocean });
         }
         

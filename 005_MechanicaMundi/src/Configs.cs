@@ -34,7 +34,7 @@ public static class Configs
     {
         // Every ShipTypes value needs a .cfg file or this throws. A second call throws because Add
         // rejects duplicate keys.
-        foreach (ShipTypes ship in (ShipTypes[])Enum.GetValues(typeof(ShipTypes)))
+        foreach (ShipTypes ship in Enum.GetValues<ShipTypes>())
         {
             string shipCfg = Path.Combine(path, ship.ToString() + ".cfg");
             string shipJson = File.ReadAllText(shipCfg);
@@ -52,7 +52,7 @@ public static class Configs
         // Находим все файлы .cfg
         string[] configFiles = Directory.GetFiles(pathCfgFolder, "*.cfg");
 
-        // The file name without its extension becomes the lookup key for GetModifireCfg.
+        // The file name without its extension becomes the lookup key for GetModifierCfg.
         foreach (string filePath in configFiles)
         {
             string fileName = Path.GetFileNameWithoutExtension(filePath);
@@ -108,7 +108,7 @@ public static class Configs
     /// <summary>
     /// Unknown names get the "default" config, which must have been loaded or this throws.
     /// </summary>
-    public static Dictionary<ModEffectTypes, float> GetModifireCfg(string modName)
+    public static Dictionary<ModEffectTypes, float> GetModifierCfg(string modName)
     {
         if(_modifiersEffects.TryGetValue(modName, out var mod)) return mod;
         else

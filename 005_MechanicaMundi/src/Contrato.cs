@@ -46,10 +46,10 @@ public class Contrato
     /// <summary>
     /// Points are added only for a cell not yet in NewCognitaCells.
     /// </summary>
-    private void AddDiscovery(DiscovaryTypes dieType, VecInt2 cell)
+    private void AddDiscovery(DiscovaryTypes discoveryType, VecInt2 cell)
     {
         if (NewCognitaCells.Add(cell))
-            EstimatedScorePoints += DiscoveryPoints.GetPointsForDiscovery(dieType);
+            EstimatedScorePoints += DiscoveryPoints.GetPointsForDiscovery(discoveryType);
     }
     
     public void CheckNewCoastal(VecInt2 cell)

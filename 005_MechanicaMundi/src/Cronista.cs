@@ -10,7 +10,7 @@ public class Cronista(AAdelantado adelantado, Chronos chronos)
 {
 	private readonly Chronos Chronos = chronos;
 	private readonly AAdelantado Adelantado = adelantado;
-	private Cartograph Сartograph => Adelantado.Cartograph;
+	private Cartograph Cartograph => Adelantado.Cartograph;
 	private Fleet Fleet => Adelantado.Fleet;
 	private Contrato Contrato => Adelantado.Contrato;
 
@@ -57,8 +57,8 @@ public class Cronista(AAdelantado adelantado, Chronos chronos)
 		foreach (var cell in horizonCoastals)
 		{
 			// The course is cast to an int, truncating it to whole degrees.
-			int cource = (int)Сartograph.CourseOnCell(Fleet.Position,  cell);
-			AddLogLine($"Земля! По курсу {cource}", true);
+			int course = (int)Cartograph.CourseOnCell(Fleet.Position,  cell);
+			AddLogLine($"Земля! По курсу {course}", true);
 		}	
 	}
 

@@ -12,7 +12,7 @@ namespace MechanicaMundi
         /// <summary>
         /// Relative weights summing to 16, e.g. Gems 1 in 16, Dyewood 6 in 16.
         /// </summary>
-        private readonly Dictionary<GoodsTypes, int> probabilitis = new()
+        private readonly Dictionary<GoodsTypes, int> probabilities = new()
         {
             { GoodsTypes.Gems, 1 },
             { GoodsTypes.Gold, 2 },
@@ -63,7 +63,7 @@ namespace MechanicaMundi
             List<LandData> largeIslands = LandsOfType(LandTypes.LargeIsland);            
             CalcContinentalGoods(continents, radiuses);
             CalcIslandsGoods(islands, largeIslands);
-            RecalsSettlGoods(radiuses);
+            RecalcSettlGoods(radiuses);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace MechanicaMundi
             // continents than types.
             int count = continents.Count;
             int needCount = count - goodsTypes.Count;
-            int maxValueOfProb = probabilitis.Values.Sum();
+            int maxValueOfProb = probabilities.Values.Sum();
 
             while (needCount > 0)
             {
@@ -122,7 +122,7 @@ namespace MechanicaMundi
         {
             int sum = 0;
             
-            foreach (var item in probabilitis)
+            foreach (var item in probabilities)
             {
                 var (goodsType, probability) = item;
                 sum += probability;
@@ -134,7 +134,7 @@ namespace MechanicaMundi
             }
             
             // Fallback for values at or beyond the total weight returns the last entry.
-            var (key, _) = probabilitis.Last();
+            var (key, _) = probabilities.Last();
             return key;
         }
         private void CalcIslandsGoods(List<LandData> islands, List<LandData> largeIslands)
@@ -153,7 +153,7 @@ namespace MechanicaMundi
         /// <summary>
         /// Every settlement within the radius of a source's goods type gets that source's goods.
         /// </summary>
-        public void RecalsSettlGoods(Dictionary<GoodsTypes, int> radiuses)
+        public void RecalcSettlGoods(Dictionary<GoodsTypes, int> radiuses)
         {
             foreach (var source in _mundiData.LandsData.SelectMany(ld => ld.GoodsSourcesData))
             {

@@ -10,7 +10,7 @@ public static class LandSeedsGen
     /// Result depends on the order of landsData. White and native lands reserve their cleared
     /// areas, and cells of later lands inside those areas are skipped.
     /// </summary>
-    public static HashSet<VecInt2> CalcSettlSeeds(Terra _Terra,List<LandData> landsData,int settlDistance, HashSet<VecInt2> fogbidden)
+    public static HashSet<VecInt2> CalcSettlSeeds(Terra _Terra,List<LandData> landsData,int settlDistance, HashSet<VecInt2> forbidden)
     {
         HashSet<VecInt2> result = [];
         HashSet<VecInt2> allNearSetts = [];
@@ -22,7 +22,7 @@ public static class LandSeedsGen
             foreach (var item in _Terra.GetLandCells(ld.LandNum))
                 cells.Add(item);
             // Cells in the excluded set never become seeds, whether shore or interior.
-            cells.ExceptWith(fogbidden);
+            cells.ExceptWith(forbidden);
             cells.ExceptWith(allNearSetts);
 
             HashSet<VecInt2> shores = [];
@@ -67,7 +67,7 @@ public static class LandSeedsGen
     /// Same spacing scheme as settlements, but only shore cells are seeded; there is no interior
     /// pass.
     /// </summary>
-    public static HashSet<VecInt2> CalcBaySeeds(Terra _Terra, List<LandData> landsData,int distance, HashSet<VecInt2> fogbidden)
+    public static HashSet<VecInt2> CalcBaySeeds(Terra _Terra, List<LandData> landsData,int distance, HashSet<VecInt2> forbidden)
     {
         HashSet<VecInt2> result = [];
         HashSet<VecInt2> allOtherBay = [];
@@ -77,7 +77,7 @@ public static class LandSeedsGen
             HashSet<VecInt2> cells = [];
             foreach (var item in _Terra.GetLandCells(ld.LandNum))
                 cells.Add(item);
-            cells.ExceptWith(fogbidden);
+            cells.ExceptWith(forbidden);
 
             HashSet<VecInt2> shores = [];
 
@@ -109,7 +109,7 @@ public static class LandSeedsGen
     /// <summary>
     /// Besides returning the seeds, this overwrites NativeSeeds on each white or native LandData.
     /// </summary>
-    public static HashSet<VecInt2> CalcNativesSeeds(Terra _Terra, List<LandData> landsData, int distance, HashSet<VecInt2> fogbidden)
+    public static HashSet<VecInt2> CalcNativesSeeds(Terra _Terra, List<LandData> landsData, int distance, HashSet<VecInt2> forbidden)
     {
         HashSet<VecInt2> result = [];
 
@@ -122,7 +122,7 @@ public static class LandSeedsGen
                HashSet<VecInt2> cells = [];
                foreach (var item in _Terra.GetLandCells(land.LandNum))
                {
-                   if(fogbidden.Contains(item)) continue;
+                   if(forbidden.Contains(item)) continue;
 
                    // Only cells with ShoreLevel 3 or more, away from the shore, qualify. A land
                    // with none gets an empty NativeSeeds.
@@ -130,9 +130,9 @@ public static class LandSeedsGen
                        cells.Add(item);
                }
 
-               HashSet<VecInt2> coggers = GetRandomCells(_Terra, cells, distance);//так будут определяться места родных поселений и наиболее удалённых игрионских
-               result.UnionWith(coggers);
-               land.NativeSeeds = coggers.ToList();
+               HashSet<VecInt2> nativeSeeds = GetRandomCells(_Terra, cells, distance);//так будут определяться места родных поселений и наиболее удалённых игрионских
+               result.UnionWith(nativeSeeds);
+               land.NativeSeeds = nativeSeeds.ToList();
            }
         }
 
@@ -142,7 +142,7 @@ public static class LandSeedsGen
     /// <summary>
     /// Overwrites LegendsSeeds on each Legends land. Only cells with ShoreLevel exactly 4 qualify.
     /// </summary>
-    public static HashSet<VecInt2> CalcLegendSeeds(Terra _Terra, List<LandData> landsData, int distance, HashSet<VecInt2> fogbidden)
+    public static HashSet<VecInt2> CalcLegendSeeds(Terra _Terra, List<LandData> landsData, int distance, HashSet<VecInt2> forbidden)
     {
         HashSet<VecInt2> result = [];
 
@@ -153,17 +153,17 @@ public static class LandSeedsGen
                 HashSet<VecInt2> cells = [];
                 foreach (var item in _Terra.GetLandCells(land.LandNum))
                 {
-                    if(fogbidden.Contains(item)) continue;
+                    if(forbidden.Contains(item)) continue;
 
                     if(_Terra.ShoreLevel(item)==4) 
                         cells.Add(item);
                 }
 
-                HashSet<VecInt2> cogs = GetRandomCells(_Terra, cells, distance);//так будут определяться отдалённые районы легенды
-                result.UnionWith(cogs);
-                HashSet<VecInt2> Ls = [];
-                foreach (var l in cogs) Ls.Add(l);
-                land.LegendsSeeds = Ls;
+                HashSet<VecInt2> legendCells = GetRandomCells(_Terra, cells, distance);//так будут определяться отдалённые районы легенды
+                result.UnionWith(legendCells);
+                HashSet<VecInt2> legendSeeds = [];
+                foreach (var l in legendCells) legendSeeds.Add(l);
+                land.LegendsSeeds = legendSeeds;
             }
         }
 
@@ -180,8 +180,7 @@ public static class LandSeedsGen
          HashSet<VecInt2> possibleCells = [];
          foreach (var c in possibleCoors)
          {
-             var c2 = new VecInt2(c.X, c.Y);
-             possibleCells.Add(c2);
+             possibleCells.Add(c);
          }
 
          while (possibleCells.Count > 0)
@@ -194,8 +193,7 @@ public static class LandSeedsGen
              HashSet<VecInt2> toRemove = [];
              foreach (var c in _Terra.CellsInRange(sett, distance))
              {
-                 var c2 = new VecInt2(c.X, c.Y);
-                 toRemove.Add(c2);
+                 toRemove.Add(c);
              }
 
              possibleCells.ExceptWith(toRemove);

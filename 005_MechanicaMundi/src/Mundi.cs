@@ -62,10 +62,7 @@ public class Mundi{
         CreateLands();
         RouteService = new (Terra);
         Chronos = new (MundiData.Date, _ImagoMundi);
-        {
-            var windMatrix = MundiData.WindMatrixData;
-            RosaVentorum = new(Terra, windMatrix);
-        }
+        RosaVentorum = new(Terra, MundiData.WindMatrixData);
         
         // Built before CreateNations because Nation resolves its HomePort through SettlRector.
         SettlRector = new (MundiData.SettlementsData, this);

@@ -5,12 +5,12 @@ using Utils;
 namespace MechanicaMundi;
 
 /// <summary>
-/// Edits MundiData in place for map creation; hightmap is indexed by pixel position, the same space
+/// Edits MundiData in place for map creation; heightmap is indexed by pixel position, the same space
 /// as CellCenter.
 /// </summary>
 public class MundiEditor{
     private readonly Terra Terra;
-    private readonly float[,] Hightmap;
+    private readonly float[,] Heightmap;
 
     private readonly MundiData _mundiData;
     private List<LandData> LandsData => _mundiData.LandsData;
@@ -18,10 +18,10 @@ public class MundiEditor{
     private HashSet<RealmData> RealmsData => _mundiData.RealmsData;
     private HashSet<NativeData> NativesData => _mundiData.NativesData;
 
-    public MundiEditor(MundiData mundiData, Terra terra, float[,] hightmap){
+    public MundiEditor(MundiData mundiData, Terra terra, float[,] heightmap){
         _mundiData = mundiData;
         Terra = terra;
-        Hightmap = hightmap;
+        Heightmap = heightmap;
     }
 
     /// <summary>
@@ -308,7 +308,7 @@ public class MundiEditor{
         var steps = 12;
         for(var i = 0; i < steps; i++){
             var step = position + (float)i / steps * safeArea;
-            if(Hightmap[(int)step.X, (int)step.Y] < 0.5f){
+            if(Heightmap[(int)step.X, (int)step.Y] < 0.5f){
                 locusPosition = step - safeArea / 3f;                
                 return;
             }

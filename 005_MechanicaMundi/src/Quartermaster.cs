@@ -28,10 +28,10 @@ namespace MechanicaMundi
         {
             Fleet = fleet;
 
-            Modifiers.Add(new MdfLeventik(Configs.GetModifireCfg("Leventik"), fleet));
-            Modifiers.Add(new MdfIncognitaCoastal(Configs.GetModifireCfg("IncognitaCoastal"), fleet));
-            Modifiers.Add(new MdfPortDaily(Configs.GetModifireCfg("PortDaily"), fleet));
-            Modifiers.Add(new MdfOceanDaily(Configs.GetModifireCfg("OceanDaily"), fleet));
+            Modifiers.Add(new MdfLeventik(Configs.GetModifierCfg("Leventik"), fleet));
+            Modifiers.Add(new MdfIncognitaCoastal(Configs.GetModifierCfg("IncognitaCoastal"), fleet));
+            Modifiers.Add(new MdfPortDaily(Configs.GetModifierCfg("PortDaily"), fleet));
+            Modifiers.Add(new MdfOceanDaily(Configs.GetModifierCfg("OceanDaily"), fleet));
 
             UpdateState();
         }

@@ -88,15 +88,15 @@ public class RosaVentorum
 		Wind wind = WindMatrix.GetSteadyWind(pos);
 		if(randomized)
 		{
-			float cource = wind.Course + randomCourse;
+			float course = wind.Course + randomCourse;
 			// A single wrap is enough while the drift stays within plus or minus 45 degrees.
-			if(cource > 360)
-				cource -= 360;
-			else if(cource < 0)
-				cource += 360;
+			if(course > 360)
+				course -= 360;
+			else if(course < 0)
+				course += 360;
 			
 			// The result of GetSteadyWind is modified in place.
-			wind.Course = cource;
+			wind.Course = course;
 			wind.SetForce(wind.Force + randomForce);
 		}
 		return wind;
@@ -109,13 +109,13 @@ public class RosaVentorum
 		if(randomized)
 		{
 			wind = new Wind(wind.Course, wind.Force);
-			float cource = wind.Course + randomCourse;
-			if(cource > 360)
-				cource -= 360;
-			else if(cource < 0)
-				cource += 360;
+			float course = wind.Course + randomCourse;
+			if(course > 360)
+				course -= 360;
+			else if(course < 0)
+				course += 360;
 			
-			wind.Course = cource;
+			wind.Course = course;
 			wind.SetForce(wind.Force + randomForce);
 		}
 		return wind;

@@ -25,8 +25,7 @@ public class SettlementsRector{
             // Ports may be shared; the first settlement seen for a port keeps it, and set order
             // decides which one that is.
             if(settlement.PortCoor != VecInt2.None){
-                if(portDic.ContainsKey(settlement.PortCoor)){}
-                else portDic.Add(settlement.PortCoor, settlement);
+                portDic.TryAdd(settlement.PortCoor, settlement);
             }
         }
 

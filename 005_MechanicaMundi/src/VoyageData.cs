@@ -9,10 +9,7 @@ using Newtonsoft.Json;
 public class VoyageData
 {
 	[JsonProperty] public int NumVoyage { get; set; } = 0;
-	[JsonProperty] public DateTime StartDate { 
-		get;
-		set => field = value; 
-	} = new();
+	[JsonProperty] public DateTime StartDate { get; set; } = new();
 
 	[JsonConstructor]
 	public VoyageData()

@@ -98,20 +98,20 @@ namespace MechanicaMundi
             Wind leftTop     = __referenceWinds[_xOfPos,     _yOfPos];
             // The +1 neighbours must exist, so a position on the far edge or beyond throws
             // IndexOutOfRangeException.
-            Wind rigthTop    = __referenceWinds[_xOfPos + 1, _yOfPos];
-            Wind rigthBottom = __referenceWinds[_xOfPos + 1, _yOfPos + 1];
+            Wind rightTop    = __referenceWinds[_xOfPos + 1, _yOfPos];
+            Wind rightBottom = __referenceWinds[_xOfPos + 1, _yOfPos + 1];
             Wind leftBottom  = __referenceWinds[_xOfPos,     _yOfPos + 1];
 
             // Получения ветра в этих угловых позициях.
-            float force1 = MathUtils.Lerp(leftTop.Force, rigthTop.Force, x);
-            float force2 = MathUtils.Lerp(leftBottom.Force, rigthBottom.Force, x);
+            float force1 = MathUtils.Lerp(leftTop.Force, rightTop.Force, x);
+            float force2 = MathUtils.Lerp(leftBottom.Force, rightBottom.Force, x);
             // Bilinear blend: first along x on the top and bottom rows, then between those two
             // results along y.
             float force  = MathUtils.Lerp(force1, force2, y);
 
             // Course is blended along the shorter arc, so 350 and 10 blend to 0 rather than 180.
-            float course1 = MathUtils.LerpDegrees(leftTop.Course, rigthTop.Course, x);
-            float course2 = MathUtils.LerpDegrees(leftBottom.Course, rigthBottom.Course, x);
+            float course1 = MathUtils.LerpDegrees(leftTop.Course, rightTop.Course, x);
+            float course2 = MathUtils.LerpDegrees(leftBottom.Course, rightBottom.Course, x);
             float course  = MathUtils.LerpDegrees(course1, course2, y);
 
             // A new Wind is built from the blended values, so its type comes from the blended

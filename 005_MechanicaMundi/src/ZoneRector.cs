@@ -25,7 +25,7 @@ public class ZoneRector{
     }
 
     public void CheckZonesFleetIn(Fleet fleet){
-        foreach(var zone in _zones)zone.ChekFleetInZone(fleet);
+        foreach(var zone in _zones)zone.CheckFleetInZone(fleet);
     }
 
 }

@@ -47,10 +47,10 @@ public class BsCoastal : ABotSailing
         AutoPilot.ActivateCoastalSailing(true);
     }
 
-    public void SgnlSelectNextCoastal(List<VecInt2> incognotaCoastals)
+    public void SgnlSelectNextCoastal(List<VecInt2> incognitaCoastals)
     {
         // The list must not be empty for a random pick.
-        var tgt = incognotaCoastals.GetRandomItem();
+        var tgt = incognitaCoastals.GetRandomItem();
         AddLog($"SmExploreCoastal - coastal selected {tgt}");
         AutoPilot.NextCoastalSelected(tgt);
     }
