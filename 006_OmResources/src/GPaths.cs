@@ -76,21 +76,21 @@ public static class GPaths
         Portolan        = GlContentPath("portolan/");
         // Path.Combine with a single argument returns it unchanged; the subfolder strings carry
         // forward slashes and a trailing slash as written.
-        PortolanTerrain = GlContentPath(Path.Combine("terrain/portolan_terrain/"));
-        LocusTerrain    = GlContentPath(Path.Combine("terrain/locus_terrain/"));
-        Nations         = GlContentPath(Path.Combine("nations/"));
-        Realms          = GlContentPath(Path.Combine("realms/"));
-        Natives         = GlContentPath(Path.Combine("natives/"));
-        Names           = GlContentPath(Path.Combine("names/"));
-        Settlements      = GlContentPath(Path.Combine("settlements/"));
-        Goods           = GlContentPath(Path.Combine("goods/"));
-        Events          = GlContentPath(Path.Combine("events/"));
-        Notices         = GlContentPath(Path.Combine("notices/"));
-        Locales          = GlContentPath(Path.Combine("locales/"));
-        ShipTypes       = GlContentPath(Path.Combine("units/ships/"));
+        PortolanTerrain = GlContentPath("terrain/portolan_terrain/");
+        LocusTerrain    = GlContentPath("terrain/locus_terrain/");
+        Nations         = GlContentPath("nations/");
+        Realms          = GlContentPath("realms/");
+        Natives         = GlContentPath("natives/");
+        Names           = GlContentPath("names/");
+        Settlements      = GlContentPath("settlements/");
+        Goods           = GlContentPath("goods/");
+        Events          = GlContentPath("events/");
+        Notices         = GlContentPath("notices/");
+        Locales          = GlContentPath("locales/");
+        ShipTypes       = GlContentPath("units/ships/");
         // The folder name is spelled "modifires" on disk and must match it exactly.
-        Modifiers       = GlContentPath(Path.Combine("modifires/"));
-        Zones           = GlContentPath(Path.Combine("zones/"));
+        Modifiers       = GlContentPath("modifires/");
+        Zones           = GlContentPath("zones/");
     }
 
     public static string GlContentPath(string folderName) => ProjectSettings.GlobalizePath(Path.Combine(ContentFolder, folderName));

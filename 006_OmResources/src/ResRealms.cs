@@ -77,7 +77,7 @@ public static class ResRealms
     /// </summary>
     public static HashSet<string> GetSettlNames(string realmName)
     {
-        if (_settlNames.TryGetValue(realmName, out var tex)) return tex;
+        if (_settlNames.TryGetValue(realmName, out var names)) return names;
         return [];
     }
 

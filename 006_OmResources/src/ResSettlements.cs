@@ -11,8 +11,8 @@ using Utils;
 namespace OmResources;
 public static class ResSettlements
 {
-    private static readonly Dictionary<SettlTypes, Dictionary<string, Texture2D>> LocusTexures = new();
-    private static readonly Dictionary<SettlTypes, Dictionary<string, Texture2D>> PortolanTexures = new();
+    private static readonly Dictionary<SettlTypes, Dictionary<string, Texture2D>> LocusTextures = new();
+    private static readonly Dictionary<SettlTypes, Dictionary<string, Texture2D>> PortolanTextures = new();
     private static readonly Dictionary<SettlTypes, Dictionary<string, SettlCfg>> SettlConfigs = new();
 
     private static Texture2D defaultTexture = null!;
@@ -34,15 +34,15 @@ public static class ResSettlements
         var types = Enum.GetValues(typeof(SettlTypes));
         foreach (SettlTypes type in types)
         {
-            var localTextures = LoadUtils.LoadDictionaryTextures(Path.Combine(GPaths.Settlements, "locus_settlements", type.ToString()));
+            var locusTextures = LoadUtils.LoadDictionaryTextures(Path.Combine(GPaths.Settlements, "locus_settlements", type.ToString()));
             // This keeps every type's dictionary non-empty, so ElementAt(0) in the getters always
             // finds an entry.
-            if (localTextures.Count == 0) localTextures.Add("defaultTexture", defaultTexture);
-            LocusTexures.Add(type, localTextures);
+            if (locusTextures.Count == 0) locusTextures.Add("defaultTexture", defaultTexture);
+            LocusTextures.Add(type, locusTextures);
 
             var portolanTextures = LoadUtils.LoadDictionaryTextures(Path.Combine(GPaths.Settlements, "portolan_settlements", type.ToString()));
             if (portolanTextures.Count == 0) portolanTextures.Add("defaultTexture", defaultTexture);
-            PortolanTexures.Add(type, portolanTextures);
+            PortolanTextures.Add(type, portolanTextures);
         }
     }
 
@@ -91,29 +91,29 @@ public static class ResSettlements
 
     }
 
-    public static Dictionary<string, Texture2D> GetLocusTextures(SettlTypes settlType) => LocusTexures[settlType];
+    public static Dictionary<string, Texture2D> GetLocusTextures(SettlTypes settlType) => LocusTextures[settlType];
     /// <summary>
     /// An unknown name falls back to the first entry, which is the default texture when the folder
     /// was empty.
     /// </summary>
     public static Texture2D GetLocusTexture(SettlTypes settlType, string texName)
     {
-        if (LocusTexures[settlType].TryGetValue(texName, out Texture2D texture))
+        if (LocusTextures[settlType].TryGetValue(texName, out Texture2D texture))
         {
             return texture;
         }
 
-        return LocusTexures[settlType].ElementAt(0).Value;
+        return LocusTextures[settlType].ElementAt(0).Value;
     }
 
-    public static Dictionary<string, Texture2D> GetPortolanTextures(SettlTypes settlType) => PortolanTexures[settlType];
+    public static Dictionary<string, Texture2D> GetPortolanTextures(SettlTypes settlType) => PortolanTextures[settlType];
     public static Texture2D GetPortolanTexture(SettlTypes settlType, string texName)
     {
-        if (PortolanTexures[settlType].TryGetValue(texName, out Texture2D texture))
+        if (PortolanTextures[settlType].TryGetValue(texName, out Texture2D texture))
         {
             return texture;
         }
 
-        return PortolanTexures[settlType].ElementAt(0).Value;
+        return PortolanTextures[settlType].ElementAt(0).Value;
     }
 }

@@ -15,7 +15,7 @@ public static class ResUnits
 {
     private static Dictionary<ShipTypes, Godot.Texture2D> ShipIcons { get; set; } = [];
     private static Dictionary<ShipTypes, Godot.Texture2D> PortolanShips { get; set; } = [];
-    private static Dictionary<string, Godot.Texture2D> ModifiersInons { get; set; } = [];
+    private static Dictionary<string, Godot.Texture2D> ModifierIcons { get; set; } = [];
     public static void LoadResources()
     {
         LoadShipRes();
@@ -24,14 +24,14 @@ public static class ResUnits
     private static void LoadShipRes()
     {
         // Each ship type needs its own folder holding Icon.png and PortolanShip.png.
-        foreach (var shipType in (ShipTypes[])Enum.GetValues(typeof(ShipTypes)))
+        foreach (var shipType in Enum.GetValues<ShipTypes>())
         {
             var shipName = shipType.ToString();
             string shipIcon = Path.Combine(GPaths.ShipTypes, shipName, "Icon.png");
             ShipIcons.Add(shipType, LoadUtils.LoadTexture(shipIcon));
 
-            string PortolanUnitsFolder = Path.Combine(GPaths.ShipTypes, shipName, "PortolanShip.png");
-            PortolanShips.Add(shipType, LoadUtils.LoadTexture(PortolanUnitsFolder));
+            string portolanShip = Path.Combine(GPaths.ShipTypes, shipName, "PortolanShip.png");
+            PortolanShips.Add(shipType, LoadUtils.LoadTexture(portolanShip));
         }
     }
     private static void LoadModifiersTextures()
@@ -39,7 +39,7 @@ public static class ResUnits
         // Keys are the file names without ".png", and are matched exactly by GetModifierIcon.
         foreach (var file in Directory.GetFiles(GPaths.Modifiers, "*.png").Select(Path.GetFileNameWithoutExtension).ToArray())
         {
-            ModifiersInons.Add(file, LoadUtils.LoadTexture(Path.Combine(GPaths.Modifiers, file + ".png")));
+            ModifierIcons.Add(file, LoadUtils.LoadTexture(Path.Combine(GPaths.Modifiers, file + ".png")));
         }
     }
     public static Godot.Texture2D GetShipIcon(ShipTypes shipType) { return ShipIcons[shipType]; }
@@ -47,5 +47,5 @@ public static class ResUnits
     /// <summary>
     /// Throws on an unknown name, since there is no default icon.
     /// </summary>
-    public static Godot.Texture2D GetModifierIcon(string modName) { return ModifiersInons[modName]; }
+    public static Godot.Texture2D GetModifierIcon(string modName) { return ModifierIcons[modName]; }
 }
