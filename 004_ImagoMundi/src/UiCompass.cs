@@ -42,7 +42,7 @@ public partial class UiCompass : Control
         _fleet = fleet;
         // The sector fill spans twice Leventik, so it reaches Leventik degrees to each side of the
         // wind arrow; a Leventik of 45 fills 90 degrees.
-        leventik_sector.RadialFillDegrees = (float)(2 * _fleet.Leventik);
+        leventik_sector.RadialFillDegrees = 2 * _fleet.Leventik;
         compassActive = true;
     }
 
